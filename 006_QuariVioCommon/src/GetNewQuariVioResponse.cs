@@ -1,0 +1,7 @@
+namespace QuariVio.Common
+{
+    public class GetNewQuariVioResponse
+    {
+        public string CertificateResponse { get; set; }
+    }
+}
