@@ -44,6 +44,16 @@ namespace QuariVio.Common
             }
         }
 
+        /// <summary>
+        /// Loads the given ini file from the program's folder into <see cref="Configuration"/>.
+        /// </summary>
+        public static void Init(string fileName)
+        {
+            Builder = new ConfigurationBuilder()
+            .AddIniFile(fileName);
+            Configuration = Builder.Build();
+        }
+
         public static string GetValue(string key)
         {
             return Configuration.GetSection(key).Value;
@@ -53,6 +63,11 @@ namespace QuariVio.Common
         public static string GetValueFromSection(string section, string key)
         {
             return Configuration.GetSection(section)[key];
+        }
+        //Get an integer value, or the default when the key is missing or not a number
+        public static int GetValueOrDefault(string section, string key, int defaultValue)
+        {
+            return int.TryParse(GetValueFromSection(section, key), out var value) ? value : defaultValue;
         }
         //get array from root function
         public static IEnumerable<string> GetArray(string key)

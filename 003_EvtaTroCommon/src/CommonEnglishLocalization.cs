@@ -1,0 +1,9 @@
+namespace EvtaTro.Common
+{
+    /// <summary>
+    /// The English strings of <see cref="QUATAVIOCommonLocalization"/>, held in CommonEnglishLocalization.resx.
+    /// </summary>
+    internal class CommonEnglishLocalization
+    {
+    }
+}
