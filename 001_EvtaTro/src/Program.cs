@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using EvtaTro.Common;
-using TORVATEC2.Core.ICD;
 using ZENLELIX.Common;
 using System.Web;
 using System.Threading;

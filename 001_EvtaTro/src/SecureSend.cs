@@ -13,9 +13,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using QuariVio.Common;
 using TORVATEC2.Core.Certificate;
-using TORVATEC2.Core.ICD;
 using SecureSendLibrary;
-using static TORVATEC2.Core.ICD.FileActions;
 using MessageType = SecureSendLibrary.SecureSend.MessageType;
 
 namespace EvtaTro
@@ -1199,7 +1197,7 @@ namespace EvtaTro
                 {
                     var hasAccessToken1 = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                     certificateDetail.OfficeId, messageType: MessageType.Sent,
-                    subject: ASSubjectTextBox.Text, out var results1, fromDateLocal: ASFromDateTimePicker.Value, toDateLocal: ASToDateTimePicker.Value);
+                    subject: ASSubjectTextBox.Text, out var results1, fromDate: ASFromDateTimePicker.Value, toDate: ASToDateTimePicker.Value);
 
                     // A failed Sent search aborts the whole search, while a failed Received search
                     // only drops those results. The grid keeps its old rows in the first case.
@@ -1223,7 +1221,7 @@ namespace EvtaTro
                 {
                     var hasAccessToken2 = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                                            certificateDetail.OfficeId, messageType: MessageType.Received,
-                                           subject: ASSubjectTextBox.Text, out var results2, fromDateLocal: ASFromDateTimePicker.Value, toDateLocal: ASToDateTimePicker.Value);
+                                           subject: ASSubjectTextBox.Text, out var results2, fromDate: ASFromDateTimePicker.Value, toDate: ASToDateTimePicker.Value);
 
                     if (hasAccessToken2)
                     {

@@ -10,6 +10,7 @@ using EvtaTro.Common;
 using ZENLELIX.Common.Logging;
 using SecureSendLibrary;
 using static SecureSendLibrary.SecureSend;
+using TORVATEC2.Core.Certificate;
 using System.Runtime.InteropServices;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -118,7 +119,7 @@ namespace EvtaTro
                 // applies only to fetching a new token.
                 if (token == Guid.Empty)
                 {
-                    var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                    var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                     token = ss.GetSessionToken(name);
                     AddTokenToLocal(providerPair, token);
                 }
@@ -241,7 +242,7 @@ namespace EvtaTro
             session = null;
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
                 session = ss.GetSessionToken(username, password);
                 return true;
             }
@@ -293,7 +294,7 @@ namespace EvtaTro
         {
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
                 var result = ss.EndSession(token);
                 return result;
             }
@@ -345,7 +346,7 @@ namespace EvtaTro
             session = null;
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
                 session = ss.RenewSession(token);
                 return true;
             }
@@ -399,7 +400,7 @@ namespace EvtaTro
             specialties = new List<SecureSendLibrary.Localization>();
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
                 specialties = ss.GetSpecialties(token);
                 return true;
             }
@@ -447,7 +448,7 @@ namespace EvtaTro
             provinces = new List<SecureSendLibrary.Localization>();
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
                 provinces = ss.GetProvinces(token);
                 return true;
             }
@@ -509,7 +510,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 // The language is always "EN" here, while other calls use the UI language.
                 providers = ss.GetMostFrequentRecipients(token, null, null, "EN").ToList();
 
@@ -633,7 +634,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 // French UI uses "FR" and every other language uses "EN".
                 var language = Localization.language == Localization.Language.French ? "FR" : "EN";
                 // The two empty strings and the blank subspecialty are fixed arguments. The name
@@ -712,7 +713,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 var statusCode = ss.SendMessage(token, filePaths, recipientDetail, subject, recipientType, note, responseTo, password);
                 // Only 200 and 202 count as success. Any other status returned without an
                 // exception gives false and no dialog.
@@ -758,7 +759,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 var statusCode = ss.SendMessageToNonMember(token, filePaths, recipientName, recipientEmail,
                     subject, note, password, includeReplyLink);
                 return statusCode == HttpStatusCode.OK || statusCode == HttpStatusCode.Accepted;
@@ -804,7 +805,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
 
                 // Sorting is done on the raw Time string, so it follows text order, not time
                 // order. For example, "10/1/..." sorts before "9/1/..." in descending order.
@@ -889,12 +890,12 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 switch (messageType)
                 {
                     case MessageType.Sent:
                         var sentMessages = ss.SearchSentMessages(token, fromDate.Value, toDate.Value, 0,
-                            MessageStatus.Partial, MessageCriteria.AND, subject, null, null);
+                            MessageStatus.Any, MessageCriteria.Any, subject, null, null);
 
                         // A null result from the library is reported as a timeout, not as an empty
                         // search.
@@ -930,7 +931,7 @@ namespace EvtaTro
                         return true;
                     case MessageType.Received:
                         var receivedMessages = ss.SearchReceivedMessages(token, fromDate.Value, toDate.Value, 0,
-                            MessageStatus.Partial, MessageCriteria.AND, subject, null, null);
+                            MessageStatus.Any, MessageCriteria.Any, subject, null, null);
                         if (receivedMessages == null)
                         {
                             MessageBox.Show(Localization.GetString("RequestTimedOut"), Localization.GetString("Error"),
@@ -1027,7 +1028,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 fullFilePath = ss.DownloadMessage(token, messageId, fileLocation, downloadBaseUrl);
                 return true;
             }
@@ -1098,7 +1099,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 fullFilePath = ss.DownloadFile(token, fileReference, messageId, fileLocation, downloadBaseUrl);
                 return true;
             }
@@ -1168,7 +1169,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 replyLink = ss.GetNonMemberReplyLink(token, providerId, officeId, generateNewLink);
 
                 // The local list has one entry per provider-office pair, and the entry is updated
@@ -1246,7 +1247,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 provinces = ss.GetProvinces(token);
                 return true;
             }
@@ -1300,7 +1301,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 specialties = ss.GetSpecialties(token);
                 return true;
             }
@@ -1352,7 +1353,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 var isDeleted = ss.DeleteMessage(token, messageId);
                 return isDeleted;
             }
@@ -1413,7 +1414,7 @@ namespace EvtaTro
 
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 var isDeleted = ss.RemoveFrequentRecipient(token, provider);
                 if (isDeleted)
                 {
@@ -1489,7 +1490,7 @@ namespace EvtaTro
                 // for example "A1", "7" and "X" give "A1-7-X". It is returned even if registration
                 // fails, and callers should check the bool result.
                 registrationToken = provider.UIN + "-" + provider.OfficeID + "-" + icdInstallationId;
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, provider.UIN, provider.OfficeID);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, provider.UIN, provider.OfficeID);
                 // "ICD" is passed as a fixed platform value.
                 var isRegistered = ss.RegisterPushNotifications(token, "ICD", registrationToken, language);
                 return isRegistered;
@@ -1548,7 +1549,7 @@ namespace EvtaTro
             
             try
             {
-                var ss = new SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
+                var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 notifications = ss.GetNotifications(token, registrationToken).ToList();
                 return true;
             }

@@ -112,7 +112,26 @@ namespace SecureSendLibrary
             // A single RestClient serves every call. DownloadFile and similar methods change its
             // BaseUrl, and GetSessionToken sets its certificates, so both changes persist across
             // calls on the same instance.
-            _client = new RestClient(_url) { Timeout = _timeout };
+            _client = new RestClient(_url) { Timeout = _timeout, Authenticator = new QuerySegmentFiller() };
+        }
+
+        /// <summary>
+        /// RestSharp 106 moves the query of a resource ("...?messageId={messageId}") into query-string
+        /// parameters when the request is made, so the UrlSegment parameters no longer reach those
+        /// placeholders. The client calls this hook before it builds each URL: every query value that
+        /// is still a "{name}" placeholder takes the value of the UrlSegment parameter of that name.
+        /// </summary>
+        private class QuerySegmentFiller : RestSharp.Authenticators.IAuthenticator
+        {
+            public void Authenticate(IRestClient client, IRestRequest request)
+            {
+                foreach (var query in request.Parameters.Where(p => p.Type == ParameterType.QueryString).ToList())
+                {
+                    var segment = request.Parameters.FirstOrDefault(p => p.Type == ParameterType.UrlSegment && "{" + p.Name + "}" == Convert.ToString(query.Value));
+                    if (segment != null)
+                        query.Value = segment.Value;
+                }
+            }
         }
         #endregion Constructor
 
@@ -1111,7 +1130,9 @@ namespace SecureSendLibrary
 
             // A new request is built because the query string has to be appended to the resource
             // text. Headers and parameters are added only after this rebuild, so none are lost.
-            mRequest = new RestRequest(mRequest.Resource + paramString, Method.POST)
+            // The text is written out again: RestSharp has already moved the first request's
+            // query out of its Resource.
+            mRequest = new RestRequest("api/exchangedocument/DownloadMessageFiles?messageId={messageId}" + paramString, Method.POST)
             { RequestFormat = DataFormat.Json };
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using SecureSend;
+using static SecureSendLibrary.SecureSend;
 
 namespace SecureSendLibrary
 {

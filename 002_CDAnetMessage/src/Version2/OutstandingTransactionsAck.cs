@@ -145,11 +145,11 @@ namespace CDAnetMessage.Version2
             // Errors are cleared first so that loading a second payload into the same instance
             // does not add to the old list.
             _Errors.Clear();
-            A01 = ParseAndValidateAny("A01", payload, 0, 12, startIndex: 0, logIndex: 1);
-            A02Special = ParseAndValidateAny("A02", payload, 12, 6, startIndex: 0, logIndex: 2);
-            A03Special = ParseAndValidateAny("A03", payload, 18, 2, startIndex: 0, logIndex: 3);
-            A04Special = ParseAndValidateAny("A04", payload, 20, 2, startIndex: 0, logIndex: 4);
-            A05Special = ParseAndValidateAny("A05", payload, 22, 3, startIndex: 0, logIndex: 5);
+            A01 = ParseAndValidateAny("A01", payload, 0, 12, 0, 1);
+            A02Special = ParseAndValidateAny("A02", payload, 12, 6, 0, 2);
+            A03Special = ParseAndValidateAny("A03", payload, 18, 2, 0, 3);
+            A04Special = ParseAndValidateAny("A04", payload, 20, 2, 0, 4);
+            A05Special = ParseAndValidateAny("A05", payload, 22, 3, 0, 5);
 
             // When the four special header pieces match the values the constructor sets
             // (case-insensitive, prefix only), the message is the short form: parsing stops after

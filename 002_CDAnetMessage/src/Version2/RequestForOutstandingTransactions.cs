@@ -1,5 +1,4 @@
 using CDAnetMessage;
-using CDAnetMessage.Helpers;
 using System;
 using System.Text;
 

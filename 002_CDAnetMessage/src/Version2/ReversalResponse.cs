@@ -1,4 +1,3 @@
-using CDAnetMessage.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

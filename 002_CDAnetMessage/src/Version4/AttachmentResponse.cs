@@ -1,4 +1,3 @@
-using CDAnetMessage.Exceptions;
 using CDAnetMessage.Validators;
 using System;
 using System.Collections.Generic;

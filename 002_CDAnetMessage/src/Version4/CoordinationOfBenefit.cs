@@ -866,7 +866,7 @@ namespace CDAnetMessage.Version4
             base.Validate();
             if (F06 < 1 || F06 > 7)
             {
-                AddValidationError(line: 0, section: 34/*OC34*/, elementName: "F06", elementValue: F06.ToString());
+                AddValidationError(0, 34/*OC34*/, "F06", F06.ToString());
             }
             foreach (var p in _Procedures)
             {
@@ -884,14 +884,14 @@ namespace CDAnetMessage.Version4
             {
                 if (F04 == DateTime.MinValue || F04 > DateTime.Now)
                 {
-                    AddValidationError(line: 0, section: 39/*OC39*/, elementName: "F04", elementValue: F04.ToQUATAVIODate());
+                    AddValidationError(0, 39/*OC39*/, "F04", F04.ToQUATAVIODate());
                 }
             }
             if (F18 == "N")
             {
                 if (F19 == DateTime.MinValue || F19 > DateTime.Now)
                 {
-                    AddValidationError(line: 0, section: 91/*OC91*/, elementName: "F19", elementValue: F19.ToQUATAVIODate());
+                    AddValidationError(0, 91/*OC91*/, "F19", F19.ToQUATAVIODate());
                 }
             }
         }
@@ -1204,7 +1204,7 @@ namespace CDAnetMessage.Version4
             iMessageBuilder.Append(new string('X', 30));
             iMessageBuilder.Append(new string('X', 20));
             iMessageBuilder.Append(OutputA(D08, 2));
-            iMessageBuilder.Append(D09.DeIdentifyPostalCode());
+            iMessageBuilder.Append(D09.DeIdentifyPostalCode(4));
             // Fixed values take the place of D10 (1 character) and D11 (2 digits).
             iMessageBuilder.Append("E");
             iMessageBuilder.Append("00");
@@ -1233,7 +1233,7 @@ namespace CDAnetMessage.Version4
                 iMessageBuilder.Append(new string('X', 30));
                 iMessageBuilder.Append(new string('X', 20));
                 iMessageBuilder.Append(OutputA(E14, 2));
-                iMessageBuilder.Append(E15.DeIdentifyPostalCode());
+                iMessageBuilder.Append(E15.DeIdentifyPostalCode(4));
                 iMessageBuilder.Append("E");
                 iMessageBuilder.Append("00");
             }

@@ -92,7 +92,7 @@ namespace CDAnetMessage.Version4
 		{
 			// Only the first character of A11 is read. The enum value is the character code.
 			get { return (MailboxIndicator)A11[0]; } //Length = 1
-			set { A11 = ParseAndValidateA(((char)value).ToString(), FieldValidators.A11Validator, ignoreSetDefault: false); }
+			set { A11 = ParseAndValidateA(((char)value).ToString(), FieldValidators.A11Validator); }
 		}
 
 		public string G01 { get; private set; }
@@ -104,7 +104,7 @@ namespace CDAnetMessage.Version4
 		public string TransactionReferenceNumber
 		{
 			get { return G01; }
-			set { G01 = ParseAndValidateAN(value, FieldValidators.G01Validator, ignoreSetDefault: false); }
+			set { G01 = ParseAndValidateAN(value, FieldValidators.G01Validator); }
 		}
 
 		public string G05 { get; private set; }
@@ -116,7 +116,7 @@ namespace CDAnetMessage.Version4
 		public ResponseStatus ResponseStatus
 		{
 			get { return (ResponseStatus)G05[0]; } //Length = 1
-			set { G05 = ParseAndValidateA(((char)value).ToString(), FieldValidators.G05Validator, ignoreSetDefault: false); }
+			set { G05 = ParseAndValidateA(((char)value).ToString(), FieldValidators.G05Validator); }
 		}
 
 		public int G06 { get; private set; } = 0;
@@ -128,7 +128,7 @@ namespace CDAnetMessage.Version4
 		public int NumberofErrorCodes
 		{
 			get { return G06; }
-			set { G06 = ParseAndValidateN(value, FieldValidators.G06Validator, ignoreSetDefault: false); }
+			set { G06 = ParseAndValidateN(value, FieldValidators.G06Validator); }
 		}
 
 		public string G07 { get; private set; }
@@ -141,7 +141,7 @@ namespace CDAnetMessage.Version4
 		public string DispositionMessage
 		{
 			get { return G07; }
-			set { G07 = ParseAndValidateAEN(value, FieldValidators.G07Validator, ignoreSetDefault: false); }
+			set { G07 = ParseAndValidateAEN(value, FieldValidators.G07Validator); }
 		}
 
 		public int G31 { get; private set; } = 0;
@@ -153,7 +153,7 @@ namespace CDAnetMessage.Version4
 		public int DisplayMessageCount
 		{
 			get { return G31; }
-			set { G31 = ParseAndValidateN(value, FieldValidators.G31Validator, ignoreSetDefault: false); }
+			set { G31 = ParseAndValidateN(value, FieldValidators.G31Validator); }
 		}
 
 		public int G42 { get; private set; } = 0;
@@ -168,7 +168,7 @@ namespace CDAnetMessage.Version4
 			// The numeric G42 is cast straight to FormId. A value with no matching member still
 			// casts without error.
 			get { return (FormId)G42; } //Length = 2
-			set { G42 = ParseAndValidateN((int)value, FieldValidators.G42Validator, ignoreSetDefault: false); }
+			set { G42 = ParseAndValidateN((int)value, FieldValidators.G42Validator); }
 		}
 
 		[IgnoreSetDefault]
@@ -409,7 +409,7 @@ namespace CDAnetMessage.Version4
 
 			var error = new Errors()
 			{
-				ErrorCode = ParseAndValidateN(errorCode, FieldValidators.G08Validator, ignoreSetDefault: false),
+				ErrorCode = ParseAndValidateN(errorCode, FieldValidators.G08Validator),
 			};
 
 			_Errors.Add(error);
@@ -460,7 +460,7 @@ namespace CDAnetMessage.Version4
 
 		public void SetErrorCode(Errors error, int value)
 		{
-			error.ErrorCode = ParseAndValidateN(value, FieldValidators.G08Validator, ignoreSetDefault: false);
+			error.ErrorCode = ParseAndValidateN(value, FieldValidators.G08Validator);
 		}
 		#endregion
 
@@ -474,7 +474,7 @@ namespace CDAnetMessage.Version4
 
 			var eMessage = new Messages(A03, A04)
 			{
-				DisplayMessage = ParseAndValidateAEN(message, FieldValidators.G32Validator, ignoreSetDefault: false),
+				DisplayMessage = ParseAndValidateAEN(message, FieldValidators.G32Validator),
 			};
 
 			_Messages.Add(eMessage);
@@ -504,7 +504,7 @@ namespace CDAnetMessage.Version4
 
 		public void SetDisplayMessage(Messages message,string value)
 		{ 
-			message.DisplayMessage = ParseAndValidateAEN(value, FieldValidators.G32Validator, ignoreSetDefault: false);
+			message.DisplayMessage = ParseAndValidateAEN(value, FieldValidators.G32Validator);
 		}
 		#endregion
 		#endregion

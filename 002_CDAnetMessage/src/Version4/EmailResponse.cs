@@ -56,7 +56,7 @@ namespace CDAnetMessage.Version4
 		public MailboxIndicator MailboxIndicator
 		{
 			get { return (MailboxIndicator)A11[0]; } //Length = 1
-			set { A11 = ParseAndValidateA(((char)value).ToString(), FieldValidators.A11Validator, ignoreSetDefault: false); }
+			set { A11 = ParseAndValidateA(((char)value).ToString(), FieldValidators.A11Validator); }
 		}
 
 		public int G48 { get; private set; }
@@ -68,7 +68,7 @@ namespace CDAnetMessage.Version4
 		public int EMailOfficeNumber
 		{
 			get { return G48; }
-			set { G48 = ParseAndValidateN(value, FieldValidators.G48Validator, ignoreSetDefault: false); }
+			set { G48 = ParseAndValidateN(value, FieldValidators.G48Validator); }
 		}
 
 		public string G49 { get; private set; }
@@ -82,7 +82,7 @@ namespace CDAnetMessage.Version4
 		public string EMailTo
 		{
 			get { return G49; }
-			set { G49 = ParseAndValidateAEN(value, FieldValidators.G49Validator, ignoreSetDefault: false); }
+			set { G49 = ParseAndValidateAEN(value, FieldValidators.G49Validator); }
 		}
 
 		public string G50 { get; private set; }
@@ -94,7 +94,7 @@ namespace CDAnetMessage.Version4
 		public string EMailFrom
 		{
 			get { return G50; }
-			set { G50 = ParseAndValidateAEN(value, FieldValidators.G50Validator, ignoreSetDefault: false); }
+			set { G50 = ParseAndValidateAEN(value, FieldValidators.G50Validator); }
 		}
 
 		public string G51 { get; private set; }
@@ -106,7 +106,7 @@ namespace CDAnetMessage.Version4
 		public string EMailSubject
 		{
 			get { return G51; }
-			set { G51 = ParseAndValidateAEN(value, FieldValidators.G51Validator, ignoreSetDefault: false); }
+			set { G51 = ParseAndValidateAEN(value, FieldValidators.G51Validator); }
 		}
 
 		public int G52 { get; private set; }
@@ -118,7 +118,7 @@ namespace CDAnetMessage.Version4
 		public int NumberofEMailNoteLines
 		{
 			get { return G52; }
-			set { G52 = ParseAndValidateN(value, FieldValidators.G52Validator, ignoreSetDefault: false); }
+			set { G52 = ParseAndValidateN(value, FieldValidators.G52Validator); }
 		}
 
 		public string G54 { get; private set; }
@@ -132,7 +132,7 @@ namespace CDAnetMessage.Version4
 		public string EMailReferenceNumber
 		{
 			get { return G54; }
-			set { G54 = ParseAndValidateAN(value, FieldValidators.G54Validator, ignoreSetDefault: false); }
+			set { G54 = ParseAndValidateAN(value, FieldValidators.G54Validator); }
 		}
 
 		[IgnoreSetDefault]
@@ -308,7 +308,7 @@ namespace CDAnetMessage.Version4
 
 			var emailNote = new EmailMessageNotes(A03, A04)
 			{
-				EMailNoteLine = ParseAndValidateAEN(eMailNoteLine, FieldValidators.G53Validator, ignoreSetDefault: false),
+				EMailNoteLine = ParseAndValidateAEN(eMailNoteLine, FieldValidators.G53Validator),
 			};
 
 			_EmailNotes.Add(emailNote);
@@ -338,7 +338,7 @@ namespace CDAnetMessage.Version4
 
 		public void SetEMailNoteLine(EmailMessageNotes emailMessageNote, string value)
 		{ 
-			emailMessageNote.EMailNoteLine = ParseAndValidateAEN(value, FieldValidators.G53Validator, ignoreSetDefault: false);
+			emailMessageNote.EMailNoteLine = ParseAndValidateAEN(value, FieldValidators.G53Validator);
 		}
 		#endregion
 		#endregion

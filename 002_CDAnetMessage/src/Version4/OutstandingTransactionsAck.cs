@@ -253,32 +253,32 @@ namespace CDAnetMessage.Version4
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(OutputAN(A01, FieldLengths.A01));
-            sb.Append(OutputN(A02, FieldLengths.A02));
-            sb.Append(OutputAN(A03, FieldLengths.A03));
-            sb.Append(OutputAN(A04, FieldLengths.A04));
-            sb.Append(OutputN(A05, FieldLengths.A05));
+            sb.Append(OutputAN(A01, FieldLength.A01));
+            sb.Append(OutputN(A02, FieldLength.A02));
+            sb.Append(OutputAN(A03, FieldLength.A03));
+            sb.Append(OutputAN(A04, FieldLength.A04));
+            sb.Append(OutputN(A05, FieldLength.A05));
             // A placeholder of A07's width is written here and replaced once the full length is
             // known.
-            sb.Append(OutputTempMsgLength(FieldRepresentors.FieldLengthRepresentor, FieldLengths.A07));
-            sb.Append(OutputA(A11, FieldLengths.A11));
-            sb.Append(OutputAN(B01, FieldLengths.B01));
-            sb.Append(OutputAN(B02, FieldLengths.B02));
-            sb.Append(OutputAN(B03, FieldLengths.B03));
-            sb.Append(OutputA(G05, FieldLengths.G05));
-            sb.Append(OutputN(G06, FieldLengths.G06));
-            sb.Append(OutputAEN(G07, FieldLengths.G07));
+            sb.Append(OutputTempMsgLength("*****", FieldLength.A07));
+            sb.Append(OutputA(A11, FieldLength.A11));
+            sb.Append(OutputAN(B01, FieldLength.B01));
+            sb.Append(OutputAN(B02, FieldLength.B02));
+            sb.Append(OutputAN(B03, FieldLength.B03));
+            sb.Append(OutputA(G05, FieldLength.G05));
+            sb.Append(OutputN(G06, FieldLength.G06));
+            sb.Append(OutputAEN(G07, FieldLength.G07));
 
             // Append each error code.
             foreach (Errors errors in _Errors)
             {
-                sb.Append(OutputN(errors.G08, FieldLengths.G08));
+                sb.Append(OutputN(errors.G08, FieldLength.G08));
             }
 
             int length = sb.Length;
             // The length counts every character, including the placeholder; with two error codes
             // it is 134 + 6 = 140, written at offset 28.
-            sb = sb.Replace(FieldRepresentors.FieldLengthRepresentor, OutputN(length, FieldLengths.A07), 28, FieldLengths.A07);
+            sb = sb.Replace("*****", OutputN(length, FieldLength.A07), 28, FieldLength.A07);
 
             return sb.ToString();
         }
@@ -292,26 +292,26 @@ namespace CDAnetMessage.Version4
                 sb.Append(CodeDictionary.GetParsedVersionHeader(language));
             }
 
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A01), language)}{OutputAN(A01, FieldLengths.A01)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A02), language)}{OutputN(A02, FieldLengths.A02)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A03), language)}{OutputAN(A03, FieldLengths.A03)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A04), language)}{OutputAN(A04, FieldLengths.A04)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A05), language)}{OutputN(A05, FieldLengths.A05)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A07), language)}{OutputN(A07, FieldLengths.A07)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A11), language)}{OutputA(A11, FieldLengths.A11)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B01), language)}{OutputAN(B01, FieldLengths.B01)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B02), language)}{OutputAN(B02, FieldLengths.B02)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B03), language)}{OutputAN(B03, FieldLengths.B03)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G05), language)}{OutputA(G05, FieldLengths.G05)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G06), language)}{OutputN(G06, FieldLengths.G06)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G07), language)}{OutputAEN(G07, FieldLengths.G07)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A01), language)}{OutputAN(A01, FieldLength.A01)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A02), language)}{OutputN(A02, FieldLength.A02)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A03), language)}{OutputAN(A03, FieldLength.A03)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A04), language)}{OutputAN(A04, FieldLength.A04)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A05), language)}{OutputN(A05, FieldLength.A05)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A07), language)}{OutputN(A07, FieldLength.A07)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A11), language)}{OutputA(A11, FieldLength.A11)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B01), language)}{OutputAN(B01, FieldLength.B01)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B02), language)}{OutputAN(B02, FieldLength.B02)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B03), language)}{OutputAN(B03, FieldLength.B03)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G05), language)}{OutputA(G05, FieldLength.G05)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G06), language)}{OutputN(G06, FieldLength.G06)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(G07), language)}{OutputAEN(G07, FieldLength.G07)}");
 
             // Append each error code.
             foreach (Errors errors in _Errors)
             {
                 // The literal "G08" is used because the label refers to a property of Errors, not
                 // of this class.
-                sb.Append($"{CodeDictionary.GetParsingInfo("G08", language)}{OutputN(errors.G08, FieldLengths.G08)}");
+                sb.Append($"{CodeDictionary.GetParsingInfo("G08", language)}{OutputN(errors.G08, FieldLength.G08)}");
             }
 
             if (includeHeaderFooter)
@@ -327,30 +327,30 @@ namespace CDAnetMessage.Version4
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(OutputAN(A01, FieldLengths.A01));
+            sb.Append(OutputAN(A01, FieldLength.A01));
             // The sequence number is replaced by a fixed string, and all later fields are kept, so
             // the length placeholder still sits at offset 28.
-            sb.Append(Constants.DeIdentifyDefaultSequenceString);
-            sb.Append(OutputAN(A03, FieldLengths.A03));
-            sb.Append(OutputAN(A04, FieldLengths.A04));
-            sb.Append(OutputN(A05, FieldLengths.A05));
-            sb.Append(OutputTempMsgLength(FieldRepresentors.FieldLengthRepresentor, FieldLengths.A07));
-            sb.Append(OutputA(A11, FieldLengths.A11));
-            sb.Append(OutputAN(B01, FieldLengths.B01));
-            sb.Append(OutputAN(B02, FieldLengths.B02));
-            sb.Append(OutputAN(B03, FieldLengths.B03));
-            sb.Append(OutputA(G05, FieldLengths.G05));
-            sb.Append(OutputN(G06, FieldLengths.G06));
-            sb.Append(OutputAEN(G07, FieldLengths.G07));
+            sb.Append("000001");
+            sb.Append(OutputAN(A03, FieldLength.A03));
+            sb.Append(OutputAN(A04, FieldLength.A04));
+            sb.Append(OutputN(A05, FieldLength.A05));
+            sb.Append(OutputTempMsgLength("*****", FieldLength.A07));
+            sb.Append(OutputA(A11, FieldLength.A11));
+            sb.Append(OutputAN(B01, FieldLength.B01));
+            sb.Append(OutputAN(B02, FieldLength.B02));
+            sb.Append(OutputAN(B03, FieldLength.B03));
+            sb.Append(OutputA(G05, FieldLength.G05));
+            sb.Append(OutputN(G06, FieldLength.G06));
+            sb.Append(OutputAEN(G07, FieldLength.G07));
 
             // Append each error code.
             foreach (Errors errors in _Errors)
             {
-                sb.Append(OutputN(errors.G08, FieldLengths.G08));
+                sb.Append(OutputN(errors.G08, FieldLength.G08));
             }
 
             int length = sb.Length;
-            sb = sb.Replace(FieldRepresentors.FieldLengthRepresentor, OutputN(length, FieldLengths.A07), 28, FieldLengths.A07);
+            sb = sb.Replace("*****", OutputN(length, FieldLength.A07), 28, FieldLength.A07);
 
             return sb.ToString();
         }

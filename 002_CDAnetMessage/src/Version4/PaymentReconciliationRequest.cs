@@ -179,30 +179,30 @@ namespace CDAnetMessage.Version4
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(OutputAN(A01, FieldLengths.A01));
-            sb.Append(OutputN(A02, FieldLengths.A02));
-            sb.Append(OutputAN(A03, FieldLengths.A03));
-            sb.Append(OutputAN(A04, FieldLengths.A04));
-            sb.Append(OutputN(A05, FieldLengths.A05));
-            sb.Append(OutputAN(A06, FieldLengths.A06));
-            sb.Append(OutputN(A10, FieldLengths.A10));
+            sb.Append(OutputAN(A01, FieldLength.A01));
+            sb.Append(OutputN(A02, FieldLength.A02));
+            sb.Append(OutputAN(A03, FieldLength.A03));
+            sb.Append(OutputAN(A04, FieldLength.A04));
+            sb.Append(OutputN(A05, FieldLength.A05));
+            sb.Append(OutputAN(A06, FieldLength.A06));
+            sb.Append(OutputN(A10, FieldLength.A10));
             // A placeholder is written here; it must stay at offset 32 for the replace below to
             // find it.
-            sb.Append(OutputTempMsgLength(FieldRepresentors.FieldLengthRepresentor, FieldLengths.A07));
-            sb.Append(OutputN(A09, FieldLengths.A09));
-            sb.Append(OutputAN(B01, FieldLengths.B01));
-            sb.Append(OutputAN(B02, FieldLengths.B02));
-            sb.Append(OutputAN(B03, FieldLengths.B03));
-            sb.Append(OutputAN(B04, FieldLengths.B04));
+            sb.Append(OutputTempMsgLength("*****", FieldLength.A07));
+            sb.Append(OutputN(A09, FieldLength.A09));
+            sb.Append(OutputAN(B01, FieldLength.B01));
+            sb.Append(OutputAN(B02, FieldLength.B02));
+            sb.Append(OutputAN(B03, FieldLength.B03));
+            sb.Append(OutputAN(B04, FieldLength.B04));
             // false selects the wire date format; the parsed version passes true.
-            sb.Append(OutputQUATAVIODate(F33, FieldLengths.QUATAVIODateDefaultLength, false));
-            sb.Append(OutputN(F38, FieldLengths.F38));
+            sb.Append(OutputQUATAVIODate(F33, FieldLength.QUATAVIODateDefaultLength, false));
+            sb.Append(OutputN(F38, FieldLength.F38));
 
             int length = sb.Length;
 
             // The total length includes the placeholder, so it is known only after F38 is
             // appended.
-            return sb.Replace(FieldRepresentors.FieldLengthRepresentor, OutputN(length, FieldLengths.A07), 32, FieldLengths.A07).ToString();
+            return sb.Replace("*****", OutputN(length, FieldLength.A07), 32, FieldLength.A07).ToString();
         }
 
         public override string GetParsedVersion(Language language, bool includeHeaderFooter = true)
@@ -214,21 +214,21 @@ namespace CDAnetMessage.Version4
                 sb.Append(CodeDictionary.GetParsedVersionHeader(language));
             }
 
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A01), language)}{OutputAN(A01, FieldLengths.A01)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A02), language)}{OutputN(A02, FieldLengths.A02)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A03), language)}{OutputAN(A03, FieldLengths.A03)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A04), language)}{OutputAN(A04, FieldLengths.A04)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A05), language)}{OutputN(A05, FieldLengths.A05)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A06), language)}{OutputAN(A06, FieldLengths.A06)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A10), language)}{OutputN(A10, FieldLengths.A10)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A07), language)}{OutputN(A07, FieldLengths.A07)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A09), language)}{OutputN(A09, FieldLengths.A09)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B01), language)}{OutputAN(B01, FieldLengths.B01)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B02), language)}{OutputAN(B02, FieldLengths.B02)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B03), language)}{OutputAN(B03, FieldLengths.B03)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B04), language)}{OutputAN(B04, FieldLengths.B04)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(F33), language)}{OutputQUATAVIODate(F33, FieldLengths.QUATAVIODateDefaultLength, true)}");
-            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(F38), language)}{OutputN(F38, FieldLengths.F38)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A01), language)}{OutputAN(A01, FieldLength.A01)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A02), language)}{OutputN(A02, FieldLength.A02)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A03), language)}{OutputAN(A03, FieldLength.A03)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A04), language)}{OutputAN(A04, FieldLength.A04)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A05), language)}{OutputN(A05, FieldLength.A05)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A06), language)}{OutputAN(A06, FieldLength.A06)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A10), language)}{OutputN(A10, FieldLength.A10)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A07), language)}{OutputN(A07, FieldLength.A07)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(A09), language)}{OutputN(A09, FieldLength.A09)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B01), language)}{OutputAN(B01, FieldLength.B01)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B02), language)}{OutputAN(B02, FieldLength.B02)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B03), language)}{OutputAN(B03, FieldLength.B03)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(B04), language)}{OutputAN(B04, FieldLength.B04)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(F33), language)}{OutputQUATAVIODate(F33, FieldLength.QUATAVIODateDefaultLength, true)}");
+            sb.Append($"{CodeDictionary.GetParsingInfo(nameof(F38), language)}{OutputN(F38, FieldLength.F38)}");
 
             // If request to include header and footer
             if (includeHeaderFooter)
@@ -243,29 +243,29 @@ namespace CDAnetMessage.Version4
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.Append(OutputAN(A01, FieldLengths.A01));
+            sb.Append(OutputAN(A01, FieldLength.A01));
             // The sequence string takes A02's place; it must be exactly A02's width or the
             // placeholder moves away from offset 32.
-            sb.Append(Constants.DeIdentifyDefaultSequenceString);
-            sb.Append(OutputAN(A03, FieldLengths.A03));
-            sb.Append(OutputAN(A04, FieldLengths.A04));
-            sb.Append(OutputN(A05, FieldLengths.A05));
-            sb.Append(OutputAN(A06, FieldLengths.A06));
-            sb.Append(OutputN(A10, FieldLengths.A10));
-            sb.Append(OutputTempMsgLength(FieldRepresentors.FieldLengthRepresentor, FieldLengths.A07));
-            sb.Append(OutputN(A09, FieldLengths.A09));
-            sb.Append(OutputAN(B01, FieldLengths.B01));
-            sb.Append(OutputAN(B02, FieldLengths.B02));
-            sb.Append(OutputAN(B03, FieldLengths.B03));
-            sb.Append(OutputAN(B04, FieldLengths.B04));
+            sb.Append("000001");
+            sb.Append(OutputAN(A03, FieldLength.A03));
+            sb.Append(OutputAN(A04, FieldLength.A04));
+            sb.Append(OutputN(A05, FieldLength.A05));
+            sb.Append(OutputAN(A06, FieldLength.A06));
+            sb.Append(OutputN(A10, FieldLength.A10));
+            sb.Append(OutputTempMsgLength("*****", FieldLength.A07));
+            sb.Append(OutputN(A09, FieldLength.A09));
+            sb.Append(OutputAN(B01, FieldLength.B01));
+            sb.Append(OutputAN(B02, FieldLength.B02));
+            sb.Append(OutputAN(B03, FieldLength.B03));
+            sb.Append(OutputAN(B04, FieldLength.B04));
             // The reconciliation date is written with its day de-identified; its width must equal
             // the date field's or the length field's position and value drift.
             sb.Append(ExtensionMethods.DeIdentifyDay(F33));
-            sb.Append(OutputN(F38, FieldLengths.F38));
+            sb.Append(OutputN(F38, FieldLength.F38));
 
             int length = sb.Length;
 
-            return sb.Replace(FieldRepresentors.FieldLengthRepresentor, OutputN(length, FieldLengths.A07), 32, FieldLengths.A07).ToString();
+            return sb.Replace("*****", OutputN(length, FieldLength.A07), 32, FieldLength.A07).ToString();
         }
         
     }

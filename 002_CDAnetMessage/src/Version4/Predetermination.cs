@@ -1458,7 +1458,7 @@ namespace CDAnetMessage.Version4
             // A secondary record present with an unset secondary birthday is reported as an error.
             if (this.E20 == 1 && this.E04 == DateTime.MinValue)
             {
-                this.AddValidationError(position: 30, fieldCode: "E04", fieldValue: this.E04.ToQUATAVIODate());
+                this.AddValidationError(0, 30, "E04", this.E04.ToQUATAVIODate());
             }
 
             // When an initial placement is answered "N", its date must be set and must not be in
@@ -1467,7 +1467,7 @@ namespace CDAnetMessage.Version4
             {
                 if (this.F04 == DateTime.MinValue || this.F04 > DateTime.Now)
                 {
-                    this.AddValidationError(position: 39, fieldCode: "F04", fieldValue: this.F04.ToQUATAVIODate());
+                    this.AddValidationError(0, 39, "F04", this.F04.ToQUATAVIODate());
                 }
             }
 
@@ -1475,7 +1475,7 @@ namespace CDAnetMessage.Version4
             {
                 if (this.F19 == DateTime.MinValue || this.F19 > DateTime.Now)
                 {
-                    this.AddValidationError(position: 91, fieldCode: "F19", fieldValue: this.F19.ToQUATAVIODate());
+                    this.AddValidationError(0, 91, "F19", this.F19.ToQUATAVIODate());
                 }
             }
 
@@ -1483,7 +1483,7 @@ namespace CDAnetMessage.Version4
             // 7.
             if (this.F06 < 1 || this.F06 > 7)
             {
-                this.AddValidationError(position: 34, fieldCode: "F06", fieldValue: this.F06.ToString());
+                this.AddValidationError(0, 34, "F06", this.F06.ToString());
             }
         }
 
@@ -1864,7 +1864,7 @@ namespace CDAnetMessage.Version4
             builder.Append(OutputA(this.D08, 2)); // Subscriber's Province/State Code
             // The postal code is passed through DeIdentifyPostalCode, whose result must stay 9
             // characters wide for the following offsets to hold.
-            builder.Append(this.D09.DeIdentifyPostalCode()); // Subscriber's Postal/Zip Code
+            builder.Append(this.D09.DeIdentifyPostalCode(4)); // Subscriber's Postal/Zip Code
             builder.Append("E"); // Language of the Subscriber - Replace with "English"
             builder.Append("00"); // Sequence Version Number
 
@@ -1899,7 +1899,7 @@ namespace CDAnetMessage.Version4
                 builder.Append("X".PadRight(30, 'X')); // Secondary Subscriber Address Line 2 - De-Identify
                 builder.Append("X".PadRight(20, 'X')); // Secondary Subscriber City - De-Identify
                 builder.Append(OutputA(this.E14, 2)); // Secondary Province/ State Code - Do Not De-Identify
-                builder.Append(this.E15.DeIdentifyPostalCode()); // Secondary Postal / ZIP Code - De-Identify
+                builder.Append(this.E15.DeIdentifyPostalCode(4)); // Secondary Postal / ZIP Code - De-Identify
                 builder.Append("E"); // Secondary Language of the Insured - Update to English
                 builder.Append("00"); // Secondary Card Sequence / Version Number - Update to 00
             }
