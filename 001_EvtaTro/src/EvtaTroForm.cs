@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
@@ -14,7 +13,6 @@ namespace EvtaTro
         public EvtaTroForm()
         {
             StartPosition = FormStartPosition.CenterScreen;
-            Icon = SystemIcons.Application;
             Load += (sender, e) => Program.FormMethods.ShowPage(typeof(SecureSendLogin), null);
         }
 

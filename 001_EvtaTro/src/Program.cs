@@ -20,6 +20,9 @@ namespace EvtaTro
 		[STAThread]
 		static void Main()
 		{
+			// Mono's web requests continue on the captured context; with the Windows Forms one the
+			// client's blocking calls on the UI thread deadlock now and then.
+			WindowsFormsSynchronizationContext.AutoInstall = false;
 			// initialize the app settings
 			ICDConfigurationManager.Init("ICD.ini");
 			string language = ICDConfigurationManager.GetValueFromSection("QuariVio", "Language");

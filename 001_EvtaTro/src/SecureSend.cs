@@ -328,6 +328,9 @@ namespace EvtaTro
             tabControl.TabPages.Remove(ReplyLinkTabPage); //Hide reply link
             FilesDataGridView.AutoGenerateColumns = false;
             RemoveColumn.Text = Localization.GetString("Remove");
+            // Mono's link cells ignore UseColumnTextForLinkValue, which leaves them blank and unclickable.
+            foreach (var grid in new[] { FilesDataGridView, SentMessagesDataGridView, ReceivedMessagesDataGridView, AdvancedSearchDataGridView })
+                grid.CellFormatting += (s, ev) => { if (((DataGridView)s).Columns[ev.ColumnIndex] is DataGridViewLinkColumn c && c.UseColumnTextForLinkValue) ev.Value = c.Text; };
             #region SendMessage
             comboBoxSendFrom.DisplayMember = "Text";
             comboBoxSendFrom.ValueMember = "Value";
@@ -1025,7 +1028,8 @@ namespace EvtaTro
                         var messageDeleteSuccessfull = secureSendHelper.DeleteMessage(selectedOfficeDentist.Name, selectedOfficeDentist.ProviderId, selectedOfficeDentist.OfficeId, message.MessageId);
                         if (messageDeleteSuccessfull)
                         {
-                            SentMessagesDataGridView.Rows.Remove(row);
+                            // Through the binding source: Mono's Rows.Remove on a bound grid hides another row.
+                            ((BindingSource)SentMessagesDataGridView.DataSource).Remove(message);
                             SMResultCountLabel.Text = ExtensionMethods.FormatRowCount(SentMessagesDataGridView.RowCount);
                             ZENLELIXLoggerManager.Logger.Info($"{selectedOfficeDentist.ProviderId}-{selectedOfficeDentist.OfficeId} deleted a message successfully. MessageId: {message.MessageId}");
                         }
@@ -1113,7 +1117,8 @@ namespace EvtaTro
                         var messageDeleteSuccessfull = secureSendHelper.DeleteMessage(selectedOfficeDentist.Name, selectedOfficeDentist.ProviderId, selectedOfficeDentist.OfficeId, message.MessageId);
                         if (messageDeleteSuccessfull)
                         {
-                            ReceivedMessagesDataGridView.Rows.Remove(row);
+                            // Through the binding source: Mono's Rows.Remove on a bound grid hides another row.
+                            ((BindingSource)ReceivedMessagesDataGridView.DataSource).Remove(message);
                             RMResultCountLabel.Text = ExtensionMethods.FormatRowCount(ReceivedMessagesDataGridView.RowCount);
                             ZENLELIXLoggerManager.Logger.Info($"{selectedOfficeDentist.ProviderId}-{selectedOfficeDentist.OfficeId} deleted a message successfully. MessageId: {message.MessageId}");
                         }
@@ -1291,7 +1296,8 @@ namespace EvtaTro
                         var messageDeleteSuccessfull = secureSendHelper.DeleteMessage(selectedOfficeDentist.Name, selectedOfficeDentist.ProviderId, selectedOfficeDentist.OfficeId, message.MessageId);
                         if (messageDeleteSuccessfull)
                         {
-                            AdvancedSearchDataGridView.Rows.Remove(row);
+                            // Through the binding source: Mono's Rows.Remove on a bound grid hides another row.
+                            ((BindingSource)AdvancedSearchDataGridView.DataSource).Remove(message);
                             ASResultCountLabel.Text = ExtensionMethods.FormatRowCount(AdvancedSearchDataGridView.RowCount);
                             ZENLELIXLoggerManager.Logger.Info($"{selectedOfficeDentist.ProviderId}-{selectedOfficeDentist.OfficeId} deleted a message successfully. MessageId: {message.MessageId}");
                         }

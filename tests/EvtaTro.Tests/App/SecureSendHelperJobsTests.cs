@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -32,7 +31,7 @@ namespace EvtaTro.Tests.App
         public SecureSendHelperJobsTests(SecureSendServerFixture server)
         {
             this.server = server;
-            InstallTestCertificate();
+            Certificates.CertificateSignInTests.InstallTestCertificate();
             helper = new SecureSendHelper(server.BaseUrl, Issuer, 60, ZENLELIXLoggerManager.Logger, 20);
             Directory.CreateDirectory(Path.Combine(folder, "out"));
             files = new List<string> { Path.Combine(folder, "xray.txt"), Path.Combine(folder, "chart.txt") };
@@ -200,22 +199,6 @@ namespace EvtaTro.Tests.App
             finally
             {
                 ICDConfigurationManager.ReloadICDConfigurations();
-            }
-        }
-
-        /// <summary>
-        /// Runs stubs/provider-certificate/install.sh, which leaves an installed certificate as it is.
-        /// </summary>
-        private static void InstallTestCertificate()
-        {
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "provider-certificate", "install.sh")))
-                root = root.Parent;
-            using (var install = Process.Start(new ProcessStartInfo("bash", "stubs/provider-certificate/install.sh") { WorkingDirectory = root.FullName, UseShellExecute = false, RedirectStandardOutput = true }))
-            {
-                install.StandardOutput.ReadToEnd();
-                install.WaitForExit();
-                Assert.Equal(0, install.ExitCode);
             }
         }
     }

@@ -33,7 +33,7 @@ namespace EvtaTro.Tests.Certificates
         /// <summary>
         /// Runs stubs/provider-certificate/install.sh, which leaves an installed certificate as it is.
         /// </summary>
-        private static void InstallTestCertificate()
+        internal static void InstallTestCertificate()
         {
             var folder = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "stubs", "provider-certificate", "install.sh")))
