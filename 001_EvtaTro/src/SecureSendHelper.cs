@@ -807,9 +807,9 @@ namespace EvtaTro
             {
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
 
-                // Sorting is done on the raw Time string, so it follows text order, not time
-                // order. For example, "10/1/..." sorts before "9/1/..." in descending order.
-                foreach (var a in ss.GetActivityLog(token, startDate, endDate, nameForActivityLog, null, null).OrderByDescending(a => a.Time).ToList())
+                // Sorting is done on the parsed Time value, so it follows time order, not text
+                // order.
+                foreach (var a in ss.GetActivityLog(token, startDate, endDate, nameForActivityLog, null, null).OrderByDescending(a => DateTime.ParseExact(a.Time, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture)).ToList())
                 {
                     // The server's Action value is used as a localization key, and the
                     // conversation id is appended after a space when one is present.
@@ -1609,7 +1609,7 @@ namespace EvtaTro
         {
             // A RowIndex of -1 is the header row, so clicks on a link column's header are not
             // treated as link clicks.
-            if (dgv.Columns[cellEvent.ColumnIndex] is DataGridViewLinkColumn && cellEvent.RowIndex != -1)
+            if (cellEvent.ColumnIndex >= 0 && dgv.Columns[cellEvent.ColumnIndex] is DataGridViewLinkColumn && cellEvent.RowIndex != -1)
             {
                 //  Link click on the row containing grid column header is ignored.
                 return true;
