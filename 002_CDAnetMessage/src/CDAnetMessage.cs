@@ -517,8 +517,9 @@ public abstract class CDAnetMessage
         // example, 12.5 becomes "12" and "50", giving "1250", which pads to "001250" at length 6.
         int int1 = (int)doubleAbsValue;
         // Rounding the fraction can produce 100, for example when the amount is 1.999. In that
-        // case string2 has three characters and the result reads "1100", not "200".
+        // case the cents carry into the dollars, so the result reads "200".
         int int2 = (int)Math.Round((doubleAbsValue - int1) * 100);
+        if (int2 >= 100) { int1 += 1; int2 -= 100; }
         var string1 = string.Format("{0}", int1);
         var string2 = string.Format("{0}", int2);
         // This pads cents to two digits, so 0.05 gives "05". It assumes string2 is no longer than
@@ -572,6 +573,7 @@ public abstract class CDAnetMessage
 
         int int1 = (int)doubleAbsValue;
         int int2 = (int)Math.Round((doubleAbsValue - int1) * 100);
+        if (int2 >= 100) { int1 += 1; int2 -= 100; }
         var string1 = string.Format("{0}", int1);
         var string2 = string.Format("{0}", int2);
         string2 = new String('0', 2 - string2.Length) + string2;
