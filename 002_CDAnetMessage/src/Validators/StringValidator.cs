@@ -23,7 +23,8 @@ namespace CDAnetMessage.Validators
                 return false;
             }
 
-            // A non-mandatory null with IsEmail set makes Trim throw.
+            // A non-mandatory null is checked as an empty value.
+            value = value ?? string.Empty;
             var regex = new Regex(RegularExpression);
 
             // Only email values are trimmed, so padded fixed-width values must match the pattern
