@@ -170,9 +170,9 @@ namespace CDAnetMessage.Version2
 
             // Error pairs start right after G27, which is one character at offset 145.
             var startindx = 146;
-            // G06 is trusted as the pair count. A value of 90 therefore reads ninety 4-character
-            // pairs, which needs the payload to be long enough for them.
-            for (int i = 1; i <= G06; i++)
+            // G06 gives the pair count, but reading stops when the payload has no full 4-character
+            // pair left, so a value of 90 reads only the pairs actually present.
+            for (int i = 1; i <= G06 && startindx + 4 <= payload.Length; i++)
             {
                 _Errors.Add(new Errors
                 {
@@ -208,6 +208,7 @@ namespace CDAnetMessage.Version2
 
             // This placeholder holds the length slot until the whole message is built; the real
             // length is only known once all error pairs have been appended.
+            str.Append(new string(' ', 3));
             string tempMsgLength = "****";
             str.Append(OutputTempMsgLength(tempMsgLength, 4));
             str.Append(OutputAN(B01, 9));
@@ -373,6 +374,7 @@ namespace CDAnetMessage.Version2
             if (A02Special.ToLower().StartsWith("no") && A03Special.ToLower().StartsWith("e") && A04Special.ToLower().StartsWith("it") && A05Special.ToLower().StartsWith("e"))
                 return str.ToString();
 
+            str.Append(new string(' ', 3));
             string tempMsgLength = "****";
             str.Append(OutputTempMsgLength(tempMsgLength, 4));
             str.Append(OutputAN(B01, 9));
