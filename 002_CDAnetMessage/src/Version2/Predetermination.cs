@@ -324,7 +324,7 @@ namespace CDAnetMessage.Version2
         public string SecondaryPlanSubscriberID
         {
             get => E03;
-            set => E03 = ParseAndValidateAN(value, FieldValidators.E03V4Validator);
+            set => E03 = ParseAndValidateAN(value, FieldValidators.E03V2Validator);
         }
 
         public DateTime E04 { get; private set; }
@@ -563,8 +563,8 @@ namespace CDAnetMessage.Version2
             sb.Append(OutputA(C08, 1));
             sb.Append(OutputN(C09, 1));
             sb.Append(OutputAN(C10, 25));
-            // D01 is written with width 25 here, while C05 and E04 use 8.
-            sb.Append(OutputQUATAVIODate(D01, 25, false));
+            // D01 is written with width 8 here, like C05 and E04.
+            sb.Append(OutputQUATAVIODate(D01, 8, false));
             sb.Append(OutputA(D02, 25));
             sb.Append(OutputA(D03, 15));
             sb.Append(OutputA(D04, 1));
