@@ -161,7 +161,7 @@ namespace CDAnetMessage.Version2
             G01 = ParseAndValidateAN(payload, 45, FieldValidators.G01Validator);
             G05 = ParseAndValidateA(payload, 59, FieldValidators.G05Validator);
             G06 = ParseAndValidateN(payload, 60, FieldValidators.G06Validator);
-            G07 = ParseAndValidateAN(payload, 62, FieldValidators.G07Validator);
+            G07 = ParseAndValidateAEN(payload, 62, FieldValidators.G07Validator);
             // G04 comes after the 75-character G07 (62+75 = 137) and fills 7 characters up to 144.
             G04 = ParseAndValidateD(payload, 137, FieldValidators.G04Validator);
             // Error codes follow from 144, three digits each; G06 = 2 reads codes at 144 and 147.
