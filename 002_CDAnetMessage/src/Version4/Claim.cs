@@ -2295,10 +2295,10 @@ namespace CDAnetMessage.Version4
         /// <param name="value">Set value for QUATAVIO procedure code</param>
         public void SetProcedureCode(Procedures procedure, string value)
         {
-            // The procedure code setter uses F08V2Validator, while LoadMessage reads the same
-            // field with F08V4Validator.
+            // The procedure code setter uses F08V4Validator, the same rule LoadMessage uses for
+            // this field.
             procedure.ProcedureCode = ParseAndValidateAN(
-                value, FieldValidators.F08V2Validator, procedure.ProcedureLineNumber);
+                value, FieldValidators.F08V4Validator, procedure.ProcedureLineNumber);
         }
 
         /// <summary>
