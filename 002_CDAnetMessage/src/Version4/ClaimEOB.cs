@@ -659,9 +659,9 @@ namespace CDAnetMessage.Version4
                 message.Append(OutputAN(note.G26, 75));
             }
 
-            // The embedded reply is copied as it stands, not anonymised.
+            // The embedded reply is written in its own de-identified form.
             if (G39 != 0 && G40 != null)
-                message.Append(G40.ToString());
+                message.Append(G40.GetDeIdentifiedVersion());
 
             int messageLength = message.Length;
             // The length is worked out again for this copy. It comes out equal to ToString's only
