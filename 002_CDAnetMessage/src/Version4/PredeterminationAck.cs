@@ -537,9 +537,8 @@ namespace CDAnetMessage.Version4
 
             if (G39 != 0 && G40 != null)
             {
-                // The embedded transaction is written through ToString, not its de-identified
-                // form, so its own fields are emitted as they are.
-                output.Append(G40.ToString());
+                // The embedded transaction is written through its own de-identified form.
+                output.Append(G40.GetDeIdentifiedVersion());
             }
 
             int length = output.Length;
