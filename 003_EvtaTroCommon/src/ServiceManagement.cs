@@ -55,7 +55,8 @@ namespace EvtaTro.Common
             catch (Exception ex)
             {
                 // If the service does not exist, return most indicative status
-                if (ex.Message.Contains("Service " + serviceName + " was not found on computer"))
+                // Win32 error 1060 is ERROR_SERVICE_DOES_NOT_EXIST.
+                if (ex is InvalidOperationException && ex.InnerException is Win32Exception win32Ex && win32Ex.NativeErrorCode == 1060)
                     return WindowsServiceStatus.DoesNotExist;
 
                 // Rethrowing this way resets the stack trace to this line.
@@ -165,8 +166,14 @@ namespace EvtaTro.Common
                 // Change takes ten positional arguments; slots seven and eight are StartName and
                 // StartPassword, and nulls leave the other settings as they are.
                 object[] param = new object[] { null, null, null, null, null, null, username, password, null, null };
-                // The WMI return code is not read, so a rejected change still returns true below.
-                svc.InvokeMethod("Change", param);
+                // A nonzero WMI return code means the change was rejected; the stopped service is
+                // started again with its old logon.
+                if (Convert.ToUInt32(svc.InvokeMethod("Change", param)) != 0)
+                {
+                    errorMessage = QUATAVIOCommonLocalization.GetString("ServiceLogonFailure");
+                    StartService(serviceName);
+                    return false;
+                }
             }
 
             // Start the service again to refresh these credentials
