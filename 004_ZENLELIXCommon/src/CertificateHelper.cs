@@ -51,10 +51,12 @@ namespace ZENLELIX.Common
             {
                 // split the PartyIssuer to PartyIssuer and ProviderNumber by last "." symbol
                 var partyIssuerLastIndex = certificateDetail.PartyIssuer.LastIndexOf(".", StringComparison.Ordinal);
-                // With no "." present LastIndexOf gives -1, so ProviderNumber takes the whole
-                // value and the Substring below throws, which is not caught here.
-                certificateDetail.ProviderNumber = certificateDetail.PartyIssuer.Substring(partyIssuerLastIndex + 1);
-                certificateDetail.PartyIssuer = certificateDetail.PartyIssuer.Substring(0, partyIssuerLastIndex);
+                // With no "." present LastIndexOf gives -1 and the value is left unsplit.
+                if (partyIssuerLastIndex >= 0)
+                {
+                    certificateDetail.ProviderNumber = certificateDetail.PartyIssuer.Substring(partyIssuerLastIndex + 1);
+                    certificateDetail.PartyIssuer = certificateDetail.PartyIssuer.Substring(0, partyIssuerLastIndex);
+                }
             }
 
             if (!string.IsNullOrWhiteSpace(certificateDetail.SiteIssuer))
@@ -62,10 +64,13 @@ namespace ZENLELIX.Common
                 // split the SiteIssuer to SiteIssuer and OfficeNumber by last "." symbol
                 var siteIssuerLastIndex =
                     certificateDetail.SiteIssuer.LastIndexOf(".", StringComparison.Ordinal);
-                // Same rule as PartyIssuer: a value with no "." throws on the next line. For
+                // Same rule as PartyIssuer: a value with no "." is left unsplit. For
                 // "A.B.42" OfficeNumber is "42" and SiteIssuer "A.B".
-                certificateDetail.OfficeNumber = certificateDetail.SiteIssuer.Substring(siteIssuerLastIndex + 1);
-                certificateDetail.SiteIssuer = certificateDetail.SiteIssuer.Substring(0, siteIssuerLastIndex);
+                if (siteIssuerLastIndex >= 0)
+                {
+                    certificateDetail.OfficeNumber = certificateDetail.SiteIssuer.Substring(siteIssuerLastIndex + 1);
+                    certificateDetail.SiteIssuer = certificateDetail.SiteIssuer.Substring(0, siteIssuerLastIndex);
+                }
             }
 
             return certificateDetail;
