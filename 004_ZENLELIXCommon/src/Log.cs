@@ -62,10 +62,9 @@ namespace ZENLELIX.Common
                 {
                     try
                     {
-                        // Waits in one-second steps, holding the lock, until no other handle
-                        // blocks an exclusive open; this loops for as long as another process
-                        // keeps the file open.
-                        while (CheckIfFileInUSe(new FileInfo(_logFilePath)))
+                        // Waits one second, holding the lock, if another handle blocks an
+                        // exclusive open, then attempts the append regardless.
+                        if (CheckIfFileInUSe(new FileInfo(_logFilePath)))
                         {
                             Thread.Sleep(TimeSpan.FromSeconds(1));
                         }
