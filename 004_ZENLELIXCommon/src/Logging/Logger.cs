@@ -36,8 +36,8 @@ namespace ZENLELIX.Common.Logging
 
             // Removing by name first keeps a second Logger from adding duplicate appenders and
             // writing each line twice.
-            hierarchy.Root.RemoveAppender("RollingFileAppender");
-            hierarchy.Root.RemoveAppender("MemoryAppender");
+            hierarchy.Root.RemoveAppender("RollingFileAppender")?.Close();
+            hierarchy.Root.RemoveAppender("MemoryAppender")?.Close();
               
             PatternLayout patternLayout = new PatternLayout();
             patternLayout.ConversionPattern = "%date{yyyy-MM-dd hh:mm:ss tt} - %-5level - %message%newline";
