@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -544,10 +545,11 @@ namespace SecureSendLibrary
         {
             var detailedOfficeId = officeId.IsNullOrWhiteSpace() ? _officeId : officeId;
             var detailedProviderId = providerId.IsNullOrWhiteSpace() ? _providerId : providerId;
-            // The dates are turned into text with the current culture's default DateTime format
-            // and are not encoded. A null date adds nothing after "startDate=".
+            // The dates are sent as yyyy-MM-dd with the invariant culture. A null date adds
+            // nothing after "startDate=".
             var mRequest = new RestRequest("api/exchangedocument/GetActivityLog?providerValues[0][key]=" + detailedProviderId + "&providerValues[0][value]=" + detailedOfficeId +
-                "&name=" + name + "&startDate=" + startDate + "&endDate=" + endDate, Method.POST)
+                "&name=" + name + "&startDate=" + startDate?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) +
+                "&endDate=" + endDate?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), Method.POST)
             { RequestFormat = DataFormat.Json };
 
             mRequest.AddHeader("version", "1");
@@ -810,13 +812,18 @@ namespace SecureSendLibrary
             var response = _client.Execute<List<MessageFileDetails>>(mRequest);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
-                // Errors are mapped only when nothing was deserialized, and then only for 403 and
-                // 500. Every other outcome, including an error status with no data, returns Data
-                // as is, which may be null.
+                // Errors are mapped only when nothing was deserialized, and then only for 400, 401,
+                // 403, 500 and 503. Every other outcome returns Data as is, which may be null.
                 if (response.Data == null)
                 {
                     switch (response.StatusCode)
                     {
+                        case HttpStatusCode.BadRequest:
+                            throw new HttpException(400, "Required parameter missing.");
+                        case HttpStatusCode.Unauthorized:
+                            throw new HttpException(401, "Sender or recipient's details does not match the token used.");
+                        case HttpStatusCode.ServiceUnavailable:
+                            throw new HttpException(503, "Service not available");
                         case HttpStatusCode.Forbidden:
                             throw new HttpException(403, "Token has expired.");
                         case HttpStatusCode.InternalServerError:
