@@ -1486,9 +1486,9 @@ namespace CDAnetMessage.Version4
         /// <param name="value">The Procedure Code to set.</param>
         public void SetProcedureCode(Procedures procedure, string value)
         {
-            // Procedure codes set here go through F08V2Validator, whereas LoadMessage reads the
-            // same field with F08V4Validator.
-            procedure.ProcedureCode = this.ParseAndValidateAN(value, F08V2Validator, procedure.ProcedureLineNumber);
+            // Procedure codes set here go through F08V4Validator, the same rule LoadMessage uses
+            // for this field.
+            procedure.ProcedureCode = this.ParseAndValidateAN(value, F08V4Validator, procedure.ProcedureLineNumber);
         }
 
         /// <summary>

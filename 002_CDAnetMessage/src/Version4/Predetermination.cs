@@ -2161,9 +2161,8 @@ namespace CDAnetMessage.Version4
         /// <param name="value">The new Procedure Code for the procedure</param>
         public void SetProcedureCode(Procedures procedure, string value)
         {
-            // The code is checked with F08V2Validator here, whereas LoadMessage checks F08 with
-            // F08V4Validator.
-            procedure.ProcedureCode = this.ParseAndValidateAN(value, FieldValidators.F08V2Validator, procedure.ProcedureLineNumber);
+            // The code is checked with F08V4Validator, the same rule LoadMessage uses for F08.
+            procedure.ProcedureCode = this.ParseAndValidateAN(value, FieldValidators.F08V4Validator, procedure.ProcedureLineNumber);
         }
 
         /// <summary>
