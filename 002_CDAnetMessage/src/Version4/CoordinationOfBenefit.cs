@@ -1270,9 +1270,8 @@ namespace CDAnetMessage.Version4
                 iMessageBuilder.Append(OutputN(iC48.F17, 2));
             }
             if (C18 == 1) { iMessageBuilder.Append(OutputAN(C19, 30)); }
-            // The embedded transaction is appended through its normal ToString, not a
-            // de-identified form.
-            if (G39 > 0 && G40 != null) { iMessageBuilder.Append(G40.ToString()); }
+            // The embedded transaction is appended in its own de-identified form.
+            if (G39 > 0 && G40 != null) { iMessageBuilder.Append(G40.GetDeIdentifiedVersion()); }
             var iIndex = iMessageBuilder.Length;
             // The length is patched into the same 32 to 36 span as in ToString, and is counted
             // over this masked text.

@@ -851,9 +851,8 @@ namespace CDAnetMessage.Version4
             //Embedded Transaction
             if (this.G39 != 0 && this.G40 != null)
             {
-                // The embedded reply is appended with its normal ToString, not its de-identified
-                // form. Only this outer message has fields replaced.
-                returnstring.Append(this.G40.ToString());
+                // The embedded reply is appended in its own de-identified form.
+                returnstring.Append(this.G40.GetDeIdentifiedVersion());
             }
             
             int outputLength = returnstring.Length;
