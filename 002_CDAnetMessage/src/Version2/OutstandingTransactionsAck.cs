@@ -163,7 +163,7 @@ namespace CDAnetMessage.Version2
             G01 = ParseAndValidateAN(payload, 45, FieldValidators.G01Validator);
             G05 = ParseAndValidateA(payload, 59, FieldValidators.G05Validator);
             G06 = ParseAndValidateN(payload, 60, FieldValidators.G06Validator);
-            G07 = ParseAndValidateAN(payload, 62, FieldValidators.G07Validator);
+            G07 = ParseAndValidateAEN(payload, 62, FieldValidators.G07Validator);
             G02 = ParseAndValidateA(payload, 137, FieldValidators.G02V2Validator);
             G04 = ParseAndValidateD(payload, 138, FieldValidators.G04Validator);
             G27 = ParseAndValidateA(payload, 145, FieldValidators.G27V2Validator);

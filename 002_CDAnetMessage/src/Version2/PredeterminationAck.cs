@@ -212,7 +212,7 @@ namespace CDAnetMessage.Version2
             /*--------------------------------------------------------*/
             G06 = ParseAndValidateN(payload, 60, FieldValidators.G06Validator);
             /*--------------------------------------------------------*/
-            G07 = ParseAndValidateAN(payload, 62, FieldValidators.G07Validator);
+            G07 = ParseAndValidateAEN(payload, 62, FieldValidators.G07Validator);
             /*--------------------------------------------------------*/
             G02 = ParseAndValidateA(payload, 137, FieldValidators.G02V2Validator);
             /*--------------------------------------------------------*/
