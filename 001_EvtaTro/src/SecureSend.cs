@@ -1248,8 +1248,8 @@ namespace EvtaTro
                 if (combinedResults.Any())
                 {
                     // The two result sets are merged unordered, so they are sorted here, newest
-                    // SentDate first.
-                    var sortedList = combinedResults.OrderByDescending(m => m.SentDate).ToList(); //sort results by descending sent date
+                    // sent date first, by the date of the message's newest row, not its text.
+                    var sortedList = combinedResults.OrderByDescending(m => m.MessageDetails.First().SentDate).ToList(); //sort results by descending sent date
                     var bindingSource = new BindingSource(new BindingList<SearchMessageResult>(sortedList), null);
                     AdvancedSearchDataGridView.DataSource = bindingSource;
                 }
