@@ -330,7 +330,7 @@ namespace EvtaTro
             RemoveColumn.Text = Localization.GetString("Remove");
             // Mono's link cells ignore UseColumnTextForLinkValue, which leaves them blank and unclickable.
             foreach (var grid in new[] { FilesDataGridView, SentMessagesDataGridView, ReceivedMessagesDataGridView, AdvancedSearchDataGridView })
-                grid.CellFormatting += (s, ev) => { if (((DataGridView)s).Columns[ev.ColumnIndex] is DataGridViewLinkColumn c && c.UseColumnTextForLinkValue) ev.Value = c.Text; };
+                grid.CellFormatting += (s, ev) => { if (ev.ColumnIndex >= 0 && ((DataGridView)s).Columns[ev.ColumnIndex] is DataGridViewLinkColumn c && c.UseColumnTextForLinkValue) ev.Value = c.Text; };
             #region SendMessage
             comboBoxSendFrom.DisplayMember = "Text";
             comboBoxSendFrom.ValueMember = "Value";
