@@ -99,6 +99,42 @@ namespace EvtaTro.Tests.CDAnet
             Assert.Contains("ON" + postalCode, text);
         }
 
+        /// <summary>
+        /// The transaction that a response or a coordination of benefits carries is de-identified
+        /// with it.
+        /// </summary>
+        [Theory]
+        [InlineData("04/ClaimEOB")]
+        [InlineData("04/PredeterminationAck")]
+        [InlineData("04/PredeterminationEOB")]
+        [InlineData("04/CoordinationOfBenefit")]
+        public void GetDeIdentifiedVersion_HidesTheEmbeddedClaimsPatient(string name)
+        {
+            var message = Messages.All[name]();
+            message.GetType().GetMethod("AddEmbeddedTransaction").Invoke(message, new object[] { Messages.V4Claim() });
+
+            var text = message.GetDeIdentifiedVersion();
+
+            Assert.Equal(message.ToString().Length, text.Length);
+            foreach (var hidden in new[] { "Tremblay", "Jean", "987654321" })
+                Assert.DoesNotContain(hidden, text);
+        }
+
+        /// <summary>
+        /// Cents that round up to 100 carry into the dollars, in unsigned and signed amounts.
+        /// </summary>
+        [Fact]
+        public void AnAmountWhoseCentsRoundUp_IsWrittenAsTheNextDollar()
+        {
+            var claim = Messages.V4Claim();
+            claim.SetDentistsFeeClaimed(1, 85.999);
+            var eob = (V4.ClaimEOB)Messages.All["04/ClaimEOB"]();
+            eob.PaymentAdjustmentAmount = -4.999;
+
+            Assert.Equal(86.00, ((V4.Claim)Message.GetCDAnetMessageFromPayload(claim.ToString())).Procedures[0].DentistsFeeClaimed);
+            Assert.Equal(-5.00, ((V4.ClaimEOB)Message.GetCDAnetMessageFromPayload(eob.ToString())).PaymentAdjustmentAmount);
+        }
+
         [Fact]
         public void GetAndSetProperty_ReachPlainAndIndexedFieldCodes()
         {

@@ -14,8 +14,9 @@ namespace EvtaTro.Tests.Certificates
     /// stubs/provider-certificate/install.sh makes its own (3DES .pfx, password "test"):
     /// ada-old and ada-new (provider 123456789, office 1234, "Dr. A. Tooth" and "Dr. Ada Tooth",
     /// valid until 2125 and 2126) and, for provider 987654321, office 5678, expired, other-issuer
-    /// (issued by "Other Test CA") and no-key (a .cer only). They go into a store of the tests'
-    /// own, so "My" keeps its certificates.
+    /// (issued by "Other Test CA") and no-key (a .cer only); no-dot, whose "ID OID" part has no
+    /// "." before its provider number 555000111, so it names no provider. They go into a store of
+    /// the tests' own, so "My" keeps its certificates.
     /// </summary>
     public class CertificateStoreHelperTests : IDisposable
     {

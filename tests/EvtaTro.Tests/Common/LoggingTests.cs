@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZENLELIX.Common;
@@ -43,6 +44,19 @@ namespace EvtaTro.Tests.Common
             Assert.DoesNotContain("not at Info level", text);
         }
 
+        /// <summary>
+        /// A second Logger with the same name and folder takes over the file of the first.
+        /// </summary>
+        [Fact]
+        public void Logger_ASecondLoggerWritesTheSameFile()
+        {
+            new Logger("EvtaTro", folder).Info("from the first");
+            new Logger("EvtaTro", folder).Info("from the second");
+
+            log4net.LogManager.GetRepository().Shutdown();
+            Assert.Contains("INFO  - from the second", File.ReadAllText(Path.Combine(folder, "EvtaTro_Log.log")));
+        }
+
         [Fact]
         public void Logger_DeleteLogFilesRemovesOnlyOldRolledFiles()
         {
@@ -71,6 +85,24 @@ namespace EvtaTro.Tests.Common
             var lines = Log.LastLines.Split(new[] { "\r\n" }, StringSplitOptions.None);
             Assert.Equal(Enumerable.Range(3, 10).Select(i => " - line " + i), lines.Select(l => l.Substring(l.IndexOf(" - ", StringComparison.Ordinal))));
             Assert.True(File.Exists(Path.Combine(folder, "ICD_Log_" + DateTime.Now.ToString("yyyyMMdd") + ".log")));
+        }
+
+        /// <summary>
+        /// A reader that keeps the day's file open, such as a log viewer, does not hold up logging.
+        /// </summary>
+        [Fact]
+        public void Log_WritesWhileAReaderKeepsTheDaysFileOpen()
+        {
+            var log = new Log(folder);
+            log.LogInformation("before", LogEventIDs.ServiceInfo, Log.GeneralCategory);
+            var path = Path.Combine(folder, "ICD_Log_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                var write = Task.Run(() => log.LogInformation("while open", LogEventIDs.ServiceInfo, Log.GeneralCategory));
+                Assert.True(write.Wait(TimeSpan.FromSeconds(10)));
+            }
+            Assert.Contains(" - while open", File.ReadAllText(path));
         }
 
         [Fact]
