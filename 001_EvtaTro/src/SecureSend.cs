@@ -58,9 +58,9 @@ namespace EvtaTro
             InitializePushNotificationTimer();
             tabControl.DrawItem += new DrawItemEventHandler(tabControl_DrawItem);
 
-            var activIdThumbprint = ICDConfigurationManager.GetValueFromSection("QuariVio", "ProviderCertIssuedBy");
+            var providerCertIssuedBy = ICDConfigurationManager.GetValueFromSection("QuariVio", "ProviderCertIssuedBy");
             var activIdCertStore = new WindowsCertificateStore("My", StoreLocation.CurrentUser, ZENLELIXLoggerManager.Logger, 5);
-            certificateStoreHelper = new CertificateStoreHelper(activIdThumbprint, ZENLELIXLoggerManager.Logger, activIdCertStore);
+            certificateStoreHelper = new CertificateStoreHelper(providerCertIssuedBy, ZENLELIXLoggerManager.Logger, activIdCertStore);
             
             ShowPasswordButton.BringToFront();
             ShowConfirmPasswordButton.BringToFront();
@@ -80,10 +80,10 @@ namespace EvtaTro
                 var baseUrl = ICDConfigurationManager.GetValueFromSection("SecureSend", "WebApiBaseUrl");
                 var sTimeout = ICDConfigurationManager.GetValueFromSection("SecureSend", "Timeout") ?? "60"; //60 default timeout
                 var timeout = int.Parse(sTimeout);
-                var setPSDStatusWithIssuedBy = ICDConfigurationManager.GetValueFromSection("SecureSend", "ProviderCertIssuedBy");
+                var providerCertIssuedBy = ICDConfigurationManager.GetValueFromSection("SecureSend", "ProviderCertIssuedBy");
                 var sTokenLifetimeInMinutes = ICDConfigurationManager.GetValueFromSection("SecureSend", "TokenLifetimeInMinutes") ?? "20"; //20 minutes, for max WebApi configurations (42 min)
                 var tokenLifeTimeInMinutes = int.Parse(sTokenLifetimeInMinutes);
-                secureSendHelper = new SecureSendHelper(baseUrl, setPSDStatusWithIssuedBy, timeout, ZENLELIXLoggerManager.Logger, tokenLifeTimeInMinutes);
+                secureSendHelper = new SecureSendHelper(baseUrl, providerCertIssuedBy, timeout, ZENLELIXLoggerManager.Logger, tokenLifeTimeInMinutes);
             }
         }
 
@@ -494,7 +494,7 @@ namespace EvtaTro
         /// </summary>
         public void SetSendMessageUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result);
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _);
             if (hasAccessToken)
             {
                 tabControl2.Enabled = true;
@@ -800,8 +800,8 @@ namespace EvtaTro
                             // When the extension is in the restricted set, the file is not
                             // attached. Its extension is collected once, ignoring case, and all of
                             // them are reported together after the dialog closes.
-                            var isFileAllowed = RestrictedFileExtensions.Contains(fileInfo.GetFileExtension());
-                            if (isFileAllowed)
+                            var isFileRestricted = RestrictedFileExtensions.Contains(fileInfo.GetFileExtension());
+                            if (isFileRestricted)
                             {
                                 var fileType = fileInfo.GetFileExtension();
                                 if (!restrictedFiles.Contains(fileType, StringComparer.InvariantCultureIgnoreCase))
@@ -812,12 +812,12 @@ namespace EvtaTro
                             }
                             else
                             {
-                                var file1 = new FileDetail { FullPath = fileInfo.FullName, FileName = Path.GetFileName(fileInfo.FullName), FileSize = fileInfo.Length, Remove = Localization.GetString("Remove") };
-                                FileDetails.Add(file1);
+                                var fileDetail = new FileDetail { FullPath = fileInfo.FullName, FileName = Path.GetFileName(fileInfo.FullName), FileSize = fileInfo.Length, Remove = Localization.GetString("Remove") };
+                                FileDetails.Add(fileDetail);
                                 // totalSize must always equal the sum of FileSize over
                                 // FileDetails. Every path that adds, removes or clears files
                                 // updates both.
-                                totalSize += file1.FileSize;
+                                totalSize += fileDetail.FileSize;
                             }
                         }
                     }
@@ -962,11 +962,11 @@ namespace EvtaTro
                 if (certificateDetail == null)
                     return;
 
-                var hasAccessToken = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
+                var searchSucceeded = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                     certificateDetail.OfficeId, MessageType.Sent,
                                        SMSubjectTextBox.Text, out var result);
 
-                if (!hasAccessToken)
+                if (!searchSucceeded)
                     return;
 
                 SentMessagesDataGridView.Rows.Clear();
@@ -999,8 +999,7 @@ namespace EvtaTro
                 if (SecureSendHelper.IsANonHeaderLinkCell(SentMessagesDataGridView, e))
                 {
                     var selectedMessage = (SearchMessageResult)SentMessagesDataGridView.CurrentRow.DataBoundItem;
-                    int headerCellColumnIndex = e.ColumnIndex;
-                    var colName = SentMessagesDataGridView.Columns[headerCellColumnIndex].Name;
+                    var colName = SentMessagesDataGridView.Columns[e.ColumnIndex].Name;
 
                     if (colName == "SMDownloadColumn")
                     {
@@ -1054,10 +1053,10 @@ namespace EvtaTro
                 if (certificateDetail == null)
                     return;
 
-                var hasAccessToken = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
+                var searchSucceeded = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                     certificateDetail.OfficeId, MessageType.Received, RMSubjectTextBox.Text, out var result);
 
-                if (!hasAccessToken)
+                if (!searchSucceeded)
                     return;
 
                 ReceivedMessagesDataGridView.Rows.Clear();
@@ -1090,8 +1089,7 @@ namespace EvtaTro
                 if (SecureSendHelper.IsANonHeaderLinkCell(ReceivedMessagesDataGridView, e))
                 {
                     var selectedMessage = (SearchMessageResult)ReceivedMessagesDataGridView.CurrentRow.DataBoundItem;
-                    int headerCellColumnIndex = e.ColumnIndex;
-                    var colName = ReceivedMessagesDataGridView.Columns[headerCellColumnIndex].Name;
+                    var colName = ReceivedMessagesDataGridView.Columns[e.ColumnIndex].Name;
 
                     if (colName == "RMDownloadColumn")
                     {
@@ -1200,13 +1198,13 @@ namespace EvtaTro
 
                 if (this.AllMessagesRadioButton.Checked || this.SentMessagesRadioButton.Checked)
                 {
-                    var hasAccessToken1 = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
+                    var sentSearchSucceeded = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                     certificateDetail.OfficeId, messageType: MessageType.Sent,
                     subject: ASSubjectTextBox.Text, out var results1, fromDate: ASFromDateTimePicker.Value, toDate: ASToDateTimePicker.Value);
 
                     // A failed Sent search aborts the whole search, while a failed Received search
                     // only drops those results. The grid keeps its old rows in the first case.
-                    if (!hasAccessToken1)
+                    if (!sentSearchSucceeded)
                         return;
 
                     if (this.ASRecipientFirstNameTextBox.Text.IsNullOrWhiteSpace() == false) results1 = results1.Where(m =>
@@ -1224,11 +1222,11 @@ namespace EvtaTro
 
                 if (this.AllMessagesRadioButton.Checked || this.ReceivedMessagesRadioButton.Checked)
                 {
-                    var hasAccessToken2 = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
+                    var receivedSearchSucceeded = secureSendHelper.SearchMessages(certificateDetail.Name, certificateDetail.ProviderId,
                                            certificateDetail.OfficeId, messageType: MessageType.Received,
                                            subject: ASSubjectTextBox.Text, out var results2, fromDate: ASFromDateTimePicker.Value, toDate: ASToDateTimePicker.Value);
 
-                    if (hasAccessToken2)
+                    if (receivedSearchSucceeded)
                     {
                         if (this.ASSenderFirstNameTextBox.Text.IsNullOrWhiteSpace() == false) results2 = results2.Where(m =>
                         m.SenderName.ContainsIgnoreCase(this.ASSenderFirstNameTextBox.Text)).ToList();
@@ -1269,8 +1267,7 @@ namespace EvtaTro
                 if (SecureSendHelper.IsANonHeaderLinkCell(AdvancedSearchDataGridView, e))
                 {
                     var selectedMessage = (SearchMessageResult)AdvancedSearchDataGridView.CurrentRow.DataBoundItem;
-                    int headerCellColumnIndex = e.ColumnIndex;
-                    var colName = AdvancedSearchDataGridView.Columns[headerCellColumnIndex].Name;
+                    var colName = AdvancedSearchDataGridView.Columns[e.ColumnIndex].Name;
 
                     if (colName == "ASDownloadColumn")
                     {
@@ -1513,7 +1510,7 @@ namespace EvtaTro
 
         public void SetSentMessagesUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result);
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _);
             if (hasAccessToken)
             {
                 SMSubjectTextBox.Enabled = true;
@@ -1540,7 +1537,7 @@ namespace EvtaTro
 
         public void SetReceivedMessagesUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result);
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _);
             if (hasAccessToken)
             {
                 RMSubjectTextBox.Enabled = true;
@@ -1567,7 +1564,7 @@ namespace EvtaTro
 
         public void SetActivityLogUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result);
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _);
             if (hasAccessToken)
             {
                 ALNameTextBox.Enabled = true;
@@ -1594,7 +1591,7 @@ namespace EvtaTro
 
         public void SetAdvancedSearchUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result);
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _);
             if (hasAccessToken)
             {
                 MessageTypePanel.Enabled = true;
@@ -1635,7 +1632,7 @@ namespace EvtaTro
         /// </summary>
         public bool SetReplyLinkUserInputs(CertificateDetail certificateDetail)
         {
-            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out var result); //will attempt to get session from local memory if available
+            var hasAccessToken = secureSendHelper.GetSessionToken(certificateDetail, out _); //will attempt to get session from local memory if available
             if (hasAccessToken)
             {
                 ReplyLinkTextBox.Enabled = true;

@@ -637,11 +637,11 @@ namespace EvtaTro
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
                 // French UI uses "FR" and every other language uses "EN".
                 var language = Localization.language == Localization.Language.French ? "FR" : "EN";
-                // The two empty strings and the blank subspecialty are fixed arguments. The name
+                // The two empty strings and the blank email are fixed arguments. The name
                 // parameter is only used to get the token, not as a search field.
                 providers = ss.SearchForProvider(token,
                     firstName, middleName, lastName, city, phone, "", "",
-                    provinceId, specialtyId, /*subspecailtyId*/"", company, language).ToList();
+                    provinceId, specialtyId, /*email*/"", company, language).ToList();
                 return true;
             }
             catch (HttpException httpEx)
