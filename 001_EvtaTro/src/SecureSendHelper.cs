@@ -99,8 +99,7 @@ namespace EvtaTro
 
         public bool GetSessionToken(CertificateDetail certificateDetail, out Guid token)
         {
-            var result = GetSessionToken(certificateDetail.Name, certificateDetail.ProviderId, certificateDetail.OfficeId, out token);
-            return result;
+            return GetSessionToken(certificateDetail.Name, certificateDetail.ProviderId, certificateDetail.OfficeId, out token);
         }
 
         private bool GetSessionToken(string name, string providerId, string officeId, out Guid token)
@@ -295,8 +294,7 @@ namespace EvtaTro
             try
             {
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl);
-                var result = ss.EndSession(token);
-                return result;
+                return ss.EndSession(token);
             }
             catch (HttpException httpEx)
             {
@@ -665,10 +663,8 @@ namespace EvtaTro
                         MessageBox.Show(Localization.GetString("RequiredParameterMissing"), Localization.GetString("Error"),
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
-                    // 413 has no named HttpStatusCode member in the shown switch, so the literal
-                    // is used. It is shown as a warning because the search matched too many
-                    // providers.
-                    case 413:
+                    // 413 is shown as a warning because the search matched too many providers.
+                    case (int)HttpStatusCode.RequestEntityTooLarge:
                         MessageBox.Show(Localization.GetString("TooManyMatchesFound"), Localization.GetString("Warning"),
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return false;
@@ -722,8 +718,7 @@ namespace EvtaTro
             catch (HttpException httpEx)
             {
                 _logger.Error("HttpException occurred in SendMessage method. Message: " + httpEx.Message, httpEx);
-                var status = httpEx.GetHttpCode();
-                switch (status)
+                switch (httpEx.GetHttpCode())
                 {
                     case (int)HttpStatusCode.ServiceUnavailable:
                         MessageBox.Show(Localization.GetString("ServiceUnavailable"), Localization.GetString("Error"),
@@ -767,8 +762,7 @@ namespace EvtaTro
             catch (HttpException httpEx)
             {
                 _logger.Error("HttpException occurred in SendMessageToNonMember method. Message: " + httpEx.Message, httpEx);
-                var status = httpEx.GetHttpCode();
-                switch (status)
+                switch (httpEx.GetHttpCode())
                 {
                     case (int)HttpStatusCode.ServiceUnavailable:
                         MessageBox.Show(Localization.GetString("ServiceUnavailable"), Localization.GetString("Error"),
@@ -1354,8 +1348,7 @@ namespace EvtaTro
             try
             {
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
-                var isDeleted = ss.DeleteMessage(token, messageId);
-                return isDeleted;
+                return ss.DeleteMessage(token, messageId);
             }
             catch (HttpException httpEx)
             {
@@ -1492,8 +1485,7 @@ namespace EvtaTro
                 registrationToken = provider.UIN + "-" + provider.OfficeID + "-" + icdInstallationId;
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, provider.UIN, provider.OfficeID);
                 // "ICD" is passed as a fixed platform value.
-                var isRegistered = ss.RegisterPushNotifications(token, "ICD", registrationToken, language);
-                return isRegistered;
+                return ss.RegisterPushNotifications(token, "ICD", registrationToken, language);
             }
             catch (HttpException httpEx)
             {
@@ -1578,7 +1570,7 @@ namespace EvtaTro
                         MessageBox.Show(Localization.GetString("RequiredParameterMissing"), Localization.GetString("Error"),
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
-                    case 413:
+                    case (int)HttpStatusCode.RequestEntityTooLarge:
                         MessageBox.Show(Localization.GetString("TooManyMatchesFound"), Localization.GetString("Warning"),
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return false;
