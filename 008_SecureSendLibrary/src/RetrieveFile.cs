@@ -21,8 +21,7 @@ namespace SecureSendLibrary
 			// A missing header becomes an empty string, which ContentDisposition rejects, so
 			// responses without Content-Disposition throw here.
 			var contentDisposition = new ContentDisposition(Convert.ToString(response.Headers.FirstOrDefault(x => x.Name == "Content-Disposition")?.Value));
-			var fileName = DecodeFileName(contentDisposition.FileName);
-			fileDetails.FileName = fileName;
+			fileDetails.FileName = DecodeFileName(contentDisposition.FileName);
 			return fileDetails;
 		}
 

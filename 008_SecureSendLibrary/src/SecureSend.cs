@@ -1120,9 +1120,6 @@ namespace SecureSendLibrary
         /// </remarks>  
         public string DownloadMessageFiles(Guid token, Guid messageId, IList<KeyValuePair<string,string>> fileDetails, string fileLocation, string downloadBaseUrl)
         {
-            var mRequest = new RestRequest("api/exchangedocument/DownloadMessageFiles?messageId={messageId}", Method.POST)
-            { RequestFormat = DataFormat.Json };
-
             // Each entry adds &fileDetails[i][key]=reference&fileDetails[i][value]=name, in list
             // order. The values are not encoded, so names containing spaces, '&' or '#' reach the
             // URL unescaped.
@@ -1135,11 +1132,10 @@ namespace SecureSendLibrary
                 counter++;
             }
 
-            // A new request is built because the query string has to be appended to the resource
-            // text. Headers and parameters are added only after this rebuild, so none are lost.
-            // The text is written out again: RestSharp has already moved the first request's
-            // query out of its Resource.
-            mRequest = new RestRequest("api/exchangedocument/DownloadMessageFiles?messageId={messageId}" + paramString, Method.POST)
+            // The request is built once the query string is known, because it has to be appended
+            // to the resource text. Headers and parameters are added only after that, so none are
+            // lost.
+            var mRequest = new RestRequest("api/exchangedocument/DownloadMessageFiles?messageId={messageId}" + paramString, Method.POST)
             { RequestFormat = DataFormat.Json };
 
 
@@ -1489,7 +1485,7 @@ namespace SecureSendLibrary
                 {
                     for (int i = 0; i <= dnSplit.GetUpperBound(0); i++)
                     {
-                        string dnValue = dnSplit.GetValue(i).ToString().Trim();
+                        string dnValue = dnSplit[i].Trim();
 
                         // The match is made on the upper-cased component but anywhere in it. The
                         // substring below still assumes the prefix sits at the very start, which
@@ -1531,7 +1527,7 @@ namespace SecureSendLibrary
                 {
                     for (int i = 0; i <= dnSplit.GetUpperBound(0); i++)
                     {
-                        string dnValue = dnSplit.GetValue(i).ToString().Trim();
+                        string dnValue = dnSplit[i].Trim();
 
                         // This uses the same scheme as GetOfficeRef, but with the shorter "OU=ID
                         // OID - " prefix. "OU=ID SITE OID - " does not contain "OU=ID OID - ", so
@@ -1662,8 +1658,7 @@ namespace SecureSendLibrary
                         // A 200 body must be a JSON object with a ReplyLink property. Otherwise,
                         // JObject.Parse throws, or indexing the missing key returns null and
                         // ToString throws.
-                        var replyResponse = JObject.Parse(response.Content);
-                        return replyResponse["ReplyLink"].ToString();
+                        return JObject.Parse(response.Content)["ReplyLink"].ToString();
                     case HttpStatusCode.BadRequest:
                         throw new HttpException(400, "Bad Request.");
                     case HttpStatusCode.Unauthorized:

@@ -236,8 +236,7 @@ namespace ZENLELIX.Common.Logging
             // Concurrent appends may briefly overshoot before trimming.
             while (LastLogEntries.Count > Limit)
             {
-                LoggingObject dequeued;
-                LastLogEntries.TryDequeue(out dequeued);
+                LastLogEntries.TryDequeue(out _);
             }
         }
     }
