@@ -515,18 +515,18 @@ public abstract class CDAnetMessage
 
         // The value is split into whole dollars and cents, then written with no decimal point. For
         // example, 12.5 becomes "12" and "50", giving "1250", which pads to "001250" at length 6.
-        int int1 = (int)doubleAbsValue;
+        int dollars = (int)doubleAbsValue;
         // Rounding the fraction can produce 100, for example when the amount is 1.999. In that
         // case the cents carry into the dollars, so the result reads "200".
-        int int2 = (int)Math.Round((doubleAbsValue - int1) * 100);
-        if (int2 >= 100) { int1 += 1; int2 -= 100; }
-        var string1 = string.Format("{0}", int1);
-        var string2 = string.Format("{0}", int2);
-        // This pads cents to two digits, so 0.05 gives "05". It assumes string2 is no longer than
-        // two characters; a three-character string2 would make the count negative and throw.
-        string2 = new String('0', 2 - string2.Length) + string2;
+        int cents = (int)Math.Round((doubleAbsValue - dollars) * 100);
+        if (cents >= 100) { dollars += 1; cents -= 100; }
+        var dollarsText = string.Format("{0}", dollars);
+        var centsText = string.Format("{0}", cents);
+        // This pads cents to two digits, so 0.05 gives "05"; after the carry above they never
+        // have more than two.
+        centsText = new String('0', 2 - centsText.Length) + centsText;
 
-        string final = String.Concat(string1, string2);
+        string final = String.Concat(dollarsText, centsText);
         if (isNegative)
         {
             // When the signed value is too wide, the leading digits are dropped and the '-' is
@@ -571,14 +571,14 @@ public abstract class CDAnetMessage
 
         double doubleAbsValue = Math.Abs(value);
 
-        int int1 = (int)doubleAbsValue;
-        int int2 = (int)Math.Round((doubleAbsValue - int1) * 100);
-        if (int2 >= 100) { int1 += 1; int2 -= 100; }
-        var string1 = string.Format("{0}", int1);
-        var string2 = string.Format("{0}", int2);
-        string2 = new String('0', 2 - string2.Length) + string2;
+        int dollars = (int)doubleAbsValue;
+        int cents = (int)Math.Round((doubleAbsValue - dollars) * 100);
+        if (cents >= 100) { dollars += 1; cents -= 100; }
+        var dollarsText = string.Format("{0}", dollars);
+        var centsText = string.Format("{0}", cents);
+        centsText = new String('0', 2 - centsText.Length) + centsText;
 
-        string final = String.Concat(string1, string2);
+        string final = String.Concat(dollarsText, centsText);
         if (isNegative)
         {
             if (final.Length + 1 > length)

@@ -348,7 +348,7 @@ namespace CDAnetMessage.Version4
         }
         public override bool FieldCodeAdded(IndexedFieldDetail fieldDetail, out Type fieldDataType)
         {
-            bool skipAdding = false;
+            bool codeAdded = false;
             fieldDataType = typeof(string);
 
             // The field code is looked up by name among the properties of Errors, public and
@@ -365,14 +365,14 @@ namespace CDAnetMessage.Version4
                     {
                         fieldDataType = propertyInfo.PropertyType;
                         _Errors.Add(new Errors { F07 = i + 1 });
-                        skipAdding = true;
+                        codeAdded = true;
                     }
                 }
                 else
                 {
                     fieldDataType = propertyInfo.PropertyType;
                     _Errors.Add(new Errors());
-                    skipAdding = true;
+                    codeAdded = true;
                 }
             }
 
@@ -386,14 +386,14 @@ namespace CDAnetMessage.Version4
                     {
                         fieldDataType = propertyInfo.PropertyType;
                         _Messages.Add(new Messages(A03, A04));
-                        skipAdding = true;
+                        codeAdded = true;
                     }
                 }
                 else
                 {
                     fieldDataType = propertyInfo.PropertyType;
                     _Messages.Add(new Messages(A03, A04));
-                    skipAdding = true;
+                    codeAdded = true;
                 }
             }
 
@@ -404,7 +404,7 @@ namespace CDAnetMessage.Version4
             // A07 is taken from the full serialized text, placeholder already replaced, so this
             // builds the whole message once more.
             A07 = ToString().Length;
-            return skipAdding;
+            return codeAdded;
         }
 
         /// <summary>

@@ -279,8 +279,7 @@ namespace CDAnetMessage.Version4
             {
                 try
                 {
-                    var embT = payload.Substring(startPosition, G39);
-                    G40 = CDAnetMessage.GetCDAnetMessageFromPayload(embT);
+                    G40 = CDAnetMessage.GetCDAnetMessageFromPayload(payload.Substring(startPosition, G39));
                 }
                 catch (Exception) { }
             }

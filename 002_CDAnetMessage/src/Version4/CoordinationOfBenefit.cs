@@ -176,7 +176,7 @@ namespace CDAnetMessage.Version4
             // Single-character enum fields store their character in a string. The getter reads the
             // first character, so the backing string must hold at least one character before it is
             // read.
-            get { return (MaterialsForwarded)(char)A08[0]; }
+            get { return (MaterialsForwarded)A08[0]; }
             set { A08 = ParseAndValidateAN(((char)value).ToString(), A08V4Validator); }
         }
         public int A09 { get; private set; }
@@ -250,7 +250,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public Gender PatientsSex
         {
-            get { return (Gender)(char)C04[0]; }
+            get { return (Gender)C04[0]; }
             set { C04 = ParseAndValidateA(((char)value).ToString(), C04Validator); }
         }
         public DateTime C05 { get; private set; }
@@ -306,7 +306,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public PlanFlag PlanFlag
         {
-            get { return (PlanFlag)(char)C12[0]; }
+            get { return (PlanFlag)C12[0]; }
             set { C12 = ParseAndValidateA(((char)value).ToString(), C12Validator); }
         }
         public int C17 { get; private set; }
@@ -402,7 +402,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public Language LanguageoftheInsured
         {
-            get { return (Language)(char)D10[0]; }
+            get { return (Language)D10[0]; }
             set { D10 = ParseAndValidateA(((char)value).ToString(), D10V4Validator); }
         }
         public int D11 { get; private set; }
@@ -523,7 +523,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public Language SecondaryLanguage
         {
-            get { return (Language)(char)E16[0]; }
+            get { return (Language)E16[0]; }
             set { E16 = ParseAndValidateA(((char)value).ToString(), E16Validator); }
         }
         public int E17 { get; private set; }
@@ -544,7 +544,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public SecondaryCoverageFlag SecondaryCoverageFlag
         {
-            get { return (SecondaryCoverageFlag)(char)E18[0]; }
+            get { return (SecondaryCoverageFlag)E18[0]; }
             set { E18 = ParseAndValidateA(((char)value).ToString(), E18Validator); }
         }
         public int E20 { get; private set; }
@@ -588,7 +588,7 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public TreatmentRequiredForOrthodonticPurposesV4 TreatmentRequiredfororthodonticpurposes
         {
-            get { return (TreatmentRequiredForOrthodonticPurposesV4)(char)F05[0]; }
+            get { return (TreatmentRequiredForOrthodonticPurposesV4)F05[0]; }
             set { F05 = ParseAndValidateA(((char)value).ToString(), F05Validator); }
         }
         public int F06 { get; private set; }
@@ -602,14 +602,14 @@ namespace CDAnetMessage.Version4
         [IgnoreSetDefault]
         public IsThisAnInitialPlacementV4 IsthisanInitialPlacementUpper
         {
-            get { return (IsThisAnInitialPlacementV4)(char)F15[0]; }
+            get { return (IsThisAnInitialPlacementV4)F15[0]; }
             set { F15 = ParseAndValidateA(((char)value).ToString(), F15V4Validator); }
         }
         public string F18 { get; private set; }
         [IgnoreSetDefault]
         public IsThisAnInitialPlacementV4 IsthisanInitialPlacementLower
         {
-            get { return (IsThisAnInitialPlacementV4)(char)F18[0]; }
+            get { return (IsThisAnInitialPlacementV4)F18[0]; }
             set { F18 = ParseAndValidateA(((char)value).ToString(), F18Validator); }
         }
         public DateTime F19 { get; private set; }
@@ -778,7 +778,7 @@ namespace CDAnetMessage.Version4
             // Extracted teeth come before procedures on the wire. This order must match ToString
             // and GetDeIdentifiedVersion. Each tooth takes 10 characters: a 2-digit tooth number
             // and an 8-character date.
-            for (int iC47 = 1; iC47 <= F22; iC47++)
+            for (int iTooth = 1; iTooth <= F22; iTooth++)
             {
                 _ExtractedTeeths.Add(new ExtractedTeeth(A03, A04)
                 {
@@ -789,39 +789,39 @@ namespace CDAnetMessage.Version4
             }
             // Each procedure takes 56 characters (1+5+8+2+5+6+5+6+5+6+5+2). The loop counter is
             // passed to the validators so errors are reported against the procedure's position.
-            for (int iC48 = 1; iC48 <= F06; iC48++)
+            for (int iLine = 1; iLine <= F06; iLine++)
             {
-                Procedures iC48V = new Procedures(A03, A04)
+                Procedures iProcedure = new Procedures(A03, A04)
                 {
-                    F07 = ParseAndValidateN(payload, iPos, F07Validator, iC48),
-                    F08 = ParseAndValidateAN(payload, iPos + 1, F08V4Validator, iC48),
-                    F09 = ParseAndValidateQUATAVIODate(payload, iPos + 6, F09Validator, iC48),
-                    F10 = ParseAndValidateN(payload, iPos + 14, F10Validator, iC48),
-                    F11 = ParseAndValidateA(payload, iPos + 16, F11Validator, iC48),
-                    F12 = ParseAndValidateD(payload, iPos + 21, F12Validator, iC48),
-                    F34 = ParseAndValidateAN(payload, iPos + 27, F34Validator, iC48),
-                    F13 = ParseAndValidateD(payload, iPos + 32, F13Validator, iC48),
-                    F35 = ParseAndValidateAN(payload, iPos + 38, F35Validator, iC48),
-                    F36 = ParseAndValidateD(payload, iPos + 43, F36Validator, iC48),
-                    F16 = ParseAndValidateA(payload, iPos + 49, F16Validator, iC48),
-                    F17 = ParseAndValidateN(payload, iPos + 54, F17Validator, iC48)
+                    F07 = ParseAndValidateN(payload, iPos, F07Validator, iLine),
+                    F08 = ParseAndValidateAN(payload, iPos + 1, F08V4Validator, iLine),
+                    F09 = ParseAndValidateQUATAVIODate(payload, iPos + 6, F09Validator, iLine),
+                    F10 = ParseAndValidateN(payload, iPos + 14, F10Validator, iLine),
+                    F11 = ParseAndValidateA(payload, iPos + 16, F11Validator, iLine),
+                    F12 = ParseAndValidateD(payload, iPos + 21, F12Validator, iLine),
+                    F34 = ParseAndValidateAN(payload, iPos + 27, F34Validator, iLine),
+                    F13 = ParseAndValidateD(payload, iPos + 32, F13Validator, iLine),
+                    F35 = ParseAndValidateAN(payload, iPos + 38, F35Validator, iLine),
+                    F36 = ParseAndValidateD(payload, iPos + 43, F36Validator, iLine),
+                    F16 = ParseAndValidateA(payload, iPos + 49, F16Validator, iLine),
+                    F17 = ParseAndValidateN(payload, iPos + 54, F17Validator, iLine)
                 };
                 // A service date later than the current moment is recorded as validation error 74.
                 // Parsing continues, so one bad date does not stop the rest of the message from
                 // loading.
-                if (iC48V.DateofService > DateTime.Now)
+                if (iProcedure.DateofService > DateTime.Now)
                 {
-                    AddValidationError(iC48V.ProcedureLineNumber, 74, "F09", iC48V.DateofService.ToQUATAVIODate());
+                    AddValidationError(iProcedure.ProcedureLineNumber, 74, "F09", iProcedure.DateofService.ToQUATAVIODate());
                 }
                 // A service date earlier than one year before today is recorded as error 75. The
                 // comparison uses today's date without a time part. For example, on 15 March a
                 // date of 14 March of the previous year fails, while 15 March of the previous year
                 // passes.
-                if (iC48V.DateofService < DateTime.Today.AddYears(-1))
+                if (iProcedure.DateofService < DateTime.Today.AddYears(-1))
                 {
-                    AddValidationError(iC48V.ProcedureLineNumber, 75, "F09", iC48V.DateofService.ToQUATAVIODate());
+                    AddValidationError(iProcedure.ProcedureLineNumber, 75, "F09", iProcedure.DateofService.ToQUATAVIODate());
                 }
-                _Procedures.Add(iC48V);
+                _Procedures.Add(iProcedure);
                 iPos += 56;
             }
             // The 30-character plan record follows the procedures only when C18 is 1. It is read
@@ -989,25 +989,25 @@ namespace CDAnetMessage.Version4
             // The teeth are written before the procedures, as LoadMessage expects. The counts
             // written earlier in F22 and F06 must equal the list sizes, or a reader will misplace
             // every later field.
-            foreach (var iC47 in _ExtractedTeeths)
+            foreach (var iExtractedTeeth in _ExtractedTeeths)
             {
-                iMessageBuilder.Append(OutputN(iC47.F23, 2));
-                iMessageBuilder.Append(OutputQUATAVIODate(iC47.F24, 8));
+                iMessageBuilder.Append(OutputN(iExtractedTeeth.F23, 2));
+                iMessageBuilder.Append(OutputQUATAVIODate(iExtractedTeeth.F24, 8));
             }
-            foreach (var iC48 in _Procedures)
+            foreach (var iProcedure in _Procedures)
             {
-                iMessageBuilder.Append(OutputN(iC48.F07, 1));
-                iMessageBuilder.Append(OutputAN(iC48.F08, 5));
-                iMessageBuilder.Append(OutputQUATAVIODate(iC48.F09, 8));
-                iMessageBuilder.Append(OutputN(iC48.F10, 2));
-                iMessageBuilder.Append(OutputA(iC48.F11, 5));
-                iMessageBuilder.Append(OutputD(iC48.F12, 6));
-                iMessageBuilder.Append(OutputAN(iC48.F34, 5));
-                iMessageBuilder.Append(OutputD(iC48.F13, 6));
-                iMessageBuilder.Append(OutputAN(iC48.F35, 5));
-                iMessageBuilder.Append(OutputD(iC48.F36, 6));
-                iMessageBuilder.Append(OutputA(iC48.F16, 5));
-                iMessageBuilder.Append(OutputN(iC48.F17, 2));
+                iMessageBuilder.Append(OutputN(iProcedure.F07, 1));
+                iMessageBuilder.Append(OutputAN(iProcedure.F08, 5));
+                iMessageBuilder.Append(OutputQUATAVIODate(iProcedure.F09, 8));
+                iMessageBuilder.Append(OutputN(iProcedure.F10, 2));
+                iMessageBuilder.Append(OutputA(iProcedure.F11, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F12, 6));
+                iMessageBuilder.Append(OutputAN(iProcedure.F34, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F13, 6));
+                iMessageBuilder.Append(OutputAN(iProcedure.F35, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F36, 6));
+                iMessageBuilder.Append(OutputA(iProcedure.F16, 5));
+                iMessageBuilder.Append(OutputN(iProcedure.F17, 2));
             }
             // The plan record is written only when C18 is 1, matching the read side.
             if (C18 == 1) { iMessageBuilder.Append(OutputAN(C19, 30)); }
@@ -1017,11 +1017,11 @@ namespace CDAnetMessage.Version4
             // The total length covers every character, including the embedded transaction. The
             // example with no secondary record, 1 tooth, 2 procedures, no plan record and no
             // embedded transaction gives 514, written as 00514.
-            var iIndex = iMessageBuilder.Length;
+            var iLength = iMessageBuilder.Length;
             // Replace is limited to the 5 characters starting at 32, so a "*****" occurring in any
             // text field elsewhere is left untouched. The patch relies on the header in front of
             // A07 being exactly 32 characters.
-            iMessageBuilder = iMessageBuilder.Replace("*****", OutputN(iIndex, 5), 32, 5);
+            iMessageBuilder = iMessageBuilder.Replace("*****", OutputN(iLength, 5), 32, 5);
             return iMessageBuilder.ToString();
         }
 
@@ -1113,25 +1113,25 @@ namespace CDAnetMessage.Version4
             iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F05", language) + OutputA(F05, 1));
             iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F20", language) + OutputN(F20, 1));
             iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F21", language) + OutputN(F21, 1));
-            foreach (var iC47 in _ExtractedTeeths)
+            foreach (var iExtractedTeeth in _ExtractedTeeths)
             {
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("C19", language) + OutputN(iC47.F23, 2));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("C19", language) + OutputQUATAVIODate(iC47.F24, 8, true));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("C19", language) + OutputN(iExtractedTeeth.F23, 2));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("C19", language) + OutputQUATAVIODate(iExtractedTeeth.F24, 8, true));
             }
-            foreach (var iC48 in _Procedures)
+            foreach (var iProcedure in _Procedures)
             {
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F07", language) + OutputN(iC48.F07, 1));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F08", language) + OutputAN(iC48.F08, 5));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F09", language) + OutputQUATAVIODate(iC48.F09, 8, true));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F10", language) + OutputN(iC48.F10, 2));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F11", language) + OutputA(iC48.F11, 5));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F12", language) + OutputD(iC48.F12, 6, true));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F34", language) + OutputAN(iC48.F34, 5));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F13", language) + OutputD(iC48.F13, 6, true));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F35", language) + OutputAN(iC48.F35, 5));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F36", language) + OutputD(iC48.F36, 6, true));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F16", language) + OutputA(iC48.F16, 5));
-                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F17", language) + OutputN(iC48.F17, 2));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F07", language) + OutputN(iProcedure.F07, 1));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F08", language) + OutputAN(iProcedure.F08, 5));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F09", language) + OutputQUATAVIODate(iProcedure.F09, 8, true));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F10", language) + OutputN(iProcedure.F10, 2));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F11", language) + OutputA(iProcedure.F11, 5));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F12", language) + OutputD(iProcedure.F12, 6, true));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F34", language) + OutputAN(iProcedure.F34, 5));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F13", language) + OutputD(iProcedure.F13, 6, true));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F35", language) + OutputAN(iProcedure.F35, 5));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F36", language) + OutputD(iProcedure.F36, 6, true));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F16", language) + OutputA(iProcedure.F16, 5));
+                iMessageBuilder.Append(CodeDictionary.GetParsingInfo("F17", language) + OutputN(iProcedure.F17, 2));
             }
             if (C18 == 1)
             { iMessageBuilder.Append(CodeDictionary.GetParsingInfo("C19", language) + OutputAN(C19, 30)); }
@@ -1249,33 +1249,33 @@ namespace CDAnetMessage.Version4
             iMessageBuilder.Append(OutputA(F05, 1));
             iMessageBuilder.Append(OutputN(F20, 1));
             iMessageBuilder.Append(OutputN(F21, 1));
-            foreach (var iC47 in _ExtractedTeeths)
+            foreach (var iExtractedTeeth in _ExtractedTeeths)
             {
-                iMessageBuilder.Append(OutputN(iC47.F23, 2));
-                iMessageBuilder.Append(iC47.F24.DeIdentifyDay());
+                iMessageBuilder.Append(OutputN(iExtractedTeeth.F23, 2));
+                iMessageBuilder.Append(iExtractedTeeth.F24.DeIdentifyDay());
             }
-            foreach (var iC48 in _Procedures)
+            foreach (var iProcedure in _Procedures)
             {
-                iMessageBuilder.Append(OutputN(iC48.F07, 1));
-                iMessageBuilder.Append(OutputAN(iC48.F08, 5));
-                iMessageBuilder.Append(iC48.F09.DeIdentifyDay());
-                iMessageBuilder.Append(OutputN(iC48.F10, 2));
-                iMessageBuilder.Append(OutputA(iC48.F11, 5));
-                iMessageBuilder.Append(OutputD(iC48.F12, 6));
-                iMessageBuilder.Append(OutputAN(iC48.F34, 5));
-                iMessageBuilder.Append(OutputD(iC48.F13, 6));
-                iMessageBuilder.Append(OutputAN(iC48.F35, 5));
-                iMessageBuilder.Append(OutputD(iC48.F36, 6));
-                iMessageBuilder.Append(OutputA(iC48.F16, 5));
-                iMessageBuilder.Append(OutputN(iC48.F17, 2));
+                iMessageBuilder.Append(OutputN(iProcedure.F07, 1));
+                iMessageBuilder.Append(OutputAN(iProcedure.F08, 5));
+                iMessageBuilder.Append(iProcedure.F09.DeIdentifyDay());
+                iMessageBuilder.Append(OutputN(iProcedure.F10, 2));
+                iMessageBuilder.Append(OutputA(iProcedure.F11, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F12, 6));
+                iMessageBuilder.Append(OutputAN(iProcedure.F34, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F13, 6));
+                iMessageBuilder.Append(OutputAN(iProcedure.F35, 5));
+                iMessageBuilder.Append(OutputD(iProcedure.F36, 6));
+                iMessageBuilder.Append(OutputA(iProcedure.F16, 5));
+                iMessageBuilder.Append(OutputN(iProcedure.F17, 2));
             }
             if (C18 == 1) { iMessageBuilder.Append(OutputAN(C19, 30)); }
             // The embedded transaction is appended in its own de-identified form.
             if (G39 > 0 && G40 != null) { iMessageBuilder.Append(G40.GetDeIdentifiedVersion()); }
-            var iIndex = iMessageBuilder.Length;
+            var iLength = iMessageBuilder.Length;
             // The length is patched into the same 32 to 36 span as in ToString, and is counted
             // over this masked text.
-            iMessageBuilder = iMessageBuilder.Replace("*****", OutputN(iIndex, 5), 32, 5);
+            iMessageBuilder = iMessageBuilder.Replace("*****", OutputN(iLength, 5), 32, 5);
             return iMessageBuilder.ToString();
         }
 
@@ -1300,10 +1300,10 @@ namespace CDAnetMessage.Version4
                     // with 1 procedure and index 3, three procedures are added with line numbers
                     // 2, 3 and 4, since F07 is the position plus one. If the index already exists,
                     // nothing is added and false is returned.
-                    for (int iC48 = _Procedures.Count; iC48 <= fieldDetail.Index; iC48++)
+                    for (int i = _Procedures.Count; i <= fieldDetail.Index; i++)
                     {
                         fieldDataType = iPropertyInfo.PropertyType;
-                        _Procedures.Add(new Procedures(A03, A04) { F07 = iC48 + 1 });
+                        _Procedures.Add(new Procedures(A03, A04) { F07 = i + 1 });
                         iIsFieldCodeAdded = true;
                     }
                 }
@@ -1323,7 +1323,7 @@ namespace CDAnetMessage.Version4
             {
                 if (fieldDetail.Index != -1)
                 {
-                    for (int iC48 = _ExtractedTeeths.Count; iC48 <= fieldDetail.Index; iC48++)
+                    for (int i = _ExtractedTeeths.Count; i <= fieldDetail.Index; i++)
                     {
                         fieldDataType = iPropertyInfo.PropertyType;
                         // Padded teeth get no tooth number or date, only the header values.

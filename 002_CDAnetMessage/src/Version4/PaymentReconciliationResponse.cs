@@ -433,9 +433,9 @@ namespace CDAnetMessage.Version4
             // is 88 + 110 + 76 + 3 = 277 characters long.
             for (int loop = 1; loop <= G06; loop++)
             {
-                Errors tsi = new Errors();
-                tsi.G08 = ParseAndValidateN(payload, index, FieldValidators.G08Validator);
-                _Errors.Add(tsi);
+                Errors error = new Errors();
+                error.G08 = ParseAndValidateN(payload, index, FieldValidators.G08Validator);
+                _Errors.Add(error);
                 index = index + 3;
             }
         }
@@ -502,9 +502,9 @@ namespace CDAnetMessage.Version4
                 output.Append(OutputAN(n.G26, 75));
             }
 
-            foreach (Errors tsi in _Errors)
+            foreach (Errors error in _Errors)
             {
-                output.Append(OutputN(tsi.G08, 3));
+                output.Append(OutputN(error.G08, 3));
             }
 
             // The length counts the whole message, the placeholder included, because the
@@ -571,9 +571,9 @@ namespace CDAnetMessage.Version4
                 output.Append(CodeDictionary.GetParsingInfo("G41", language) + OutputN(n.G41, 1));
                 output.Append(CodeDictionary.GetParsingInfo("G26", language) + OutputAN(n.G26, 75));
             }
-            foreach (Errors tsi in _Errors)
+            foreach (Errors error in _Errors)
             {
-                output.Append(CodeDictionary.GetParsingInfo("G08", language) + OutputN(tsi.G08, 3));
+                output.Append(CodeDictionary.GetParsingInfo("G08", language) + OutputN(error.G08, 3));
             }
 
             //Footer information
@@ -637,9 +637,9 @@ namespace CDAnetMessage.Version4
                 output.Append(OutputAN(n.G26, 75));
             }
 
-            foreach (Errors tsi in _Errors)
+            foreach (Errors error in _Errors)
             {
-                output.Append(OutputN(tsi.G08, 3));
+                output.Append(OutputN(error.G08, 3));
             }
 
             // The length is computed after masking and replaces the placeholder at offset 22, as
