@@ -49,7 +49,7 @@ namespace CDAnetMessage
             if (value % 0.25 != 0)
                 throw new ArgumentOutOfRangeException("Received double value has to a valid hour, every 15 minutes is .25 hours");
             // Inverse of TimeSpanToDouble: 0.5 gives 2 units times 15, which is 30 minutes.
-            return TimeSpan.FromMinutes((double)(value / 0.25) * (double)15);
+            return TimeSpan.FromMinutes(value / 0.25 * 15);
         }
     }
 }

@@ -196,7 +196,7 @@ namespace CDAnetMessage.Version2
 
         public string C04 { get; private set; }
         [IgnoreSetDefault]
-        public Gender PatientsSex { get => (Gender)C04[0]; set => C04 = ParseAndValidateA($"{(char)(int)value}", FieldValidators.C04Validator); }
+        public Gender PatientsSex { get => (Gender)C04[0]; set => C04 = ParseAndValidateA($"{(char)value}", FieldValidators.C04Validator); }
 
         public DateTime C05 { get; private set; }
         [IgnoreSetDefault]
@@ -264,7 +264,7 @@ namespace CDAnetMessage.Version2
 
         public string D10 { get; private set; }
         [IgnoreSetDefault]
-        public Language SubscribersLanguage { get => (Language)D10[0]; set => D10 = ParseAndValidateA($"{(char)(int)value}", FieldValidators.D10V2Validator); }
+        public Language SubscribersLanguage { get => (Language)D10[0]; set => D10 = ParseAndValidateA($"{(char)value}", FieldValidators.D10V2Validator); }
 
         public int E01 { get; private set; }
         [IgnoreSetDefault]
@@ -309,7 +309,7 @@ namespace CDAnetMessage.Version2
         {
             // The enum value is the character itself. This getter throws if F05 is empty.
             get => (TreatmentRequiredForOrthodonticPurposesV2)F05[0];
-            set => F05 = ParseAndValidateA($"{(char)(int)value}", FieldValidators.F05Validator);
+            set => F05 = ParseAndValidateA($"{(char)value}", FieldValidators.F05Validator);
         }
 
         public int F06 { get; private set; }
@@ -322,7 +322,7 @@ namespace CDAnetMessage.Version2
         {
             // Same one-character enum storage as F05. An empty F15 makes the getter throw.
             get => (IsThisAnInitialPlacementV2)F15[0];
-            set => F15 = ParseAndValidateA($"{(char)(int)value}", FieldValidators.F15V2Validator);
+            set => F15 = ParseAndValidateA($"{(char)value}", FieldValidators.F15V2Validator);
         }
 
         [IgnoreSetDefault]

@@ -203,7 +203,7 @@ namespace CDAnetMessage.Version2
             }
             set
             {
-                this.G27 = ParseAndValidateA(((char)(int)value).ToString(), FieldValidators.G27V2Validator);
+                this.G27 = ParseAndValidateA(((char)value).ToString(), FieldValidators.G27V2Validator);
             }
         }
 

@@ -477,7 +477,7 @@ namespace CDAnetMessage.Version4
                 sb.Append(OutputAN(attachments.F45, 3)); //AttachmentType
                 sb.Append(OutputN(attachments.F46, 7)); //AttachmentLength
                 sb.Append(OutputQUATAVIODate(attachments.F48, 8, false)); //AttachmentFileDate
-                sb.Append(OutputAN(attachments.F47, (int)attachments.F46)); //Attachment
+                sb.Append(OutputAN(attachments.F47, attachments.F46)); //Attachment
             }
 
             // The length counts every character of the message, header and attachment data alike;
@@ -529,7 +529,7 @@ namespace CDAnetMessage.Version4
                 sb.Append(CodeDictionary.GetParsingInfo("F45", language) + OutputAN(attachments.F45, 3)); //AttachmentType
                 sb.Append(CodeDictionary.GetParsingInfo("F46", language) + OutputN(attachments.F46, 7)); //AttachmentLength
                 sb.Append(CodeDictionary.GetParsingInfo("F48", language) + OutputQUATAVIODate(attachments.F48, 8, true)); //AttachmentFileDate
-                sb.Append(CodeDictionary.GetParsingInfo("F47", language) + OutputAN(attachments.F47, (int)attachments.F46)); //Attachment
+                sb.Append(CodeDictionary.GetParsingInfo("F47", language) + OutputAN(attachments.F47, attachments.F46)); //Attachment
             }
 
             if (includeHeaderFooter)

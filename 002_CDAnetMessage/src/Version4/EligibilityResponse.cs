@@ -241,7 +241,7 @@ namespace CDAnetMessage.Version4
 			message.Append(OutputN(A05, FieldLength.A05));
 			// The five-character placeholder holds A07's place until the full length is known. It
 			// must stay exactly five wide or every later offset shifts.
-			message.Append(OutputTempMsgLength("*****", 5));
+			message.Append(OutputTempMsgLength("*****", FieldLength.A07));
 			message.Append(OutputA(A11, FieldLength.A11));
 			message.Append(OutputAN(B01, FieldLength.B01));
 			message.Append(OutputAN(B02, FieldLength.B02));
@@ -306,7 +306,7 @@ namespace CDAnetMessage.Version4
 			message.Append(OutputAN(A03, FieldLength.A03));
 			message.Append(OutputAN(A04, FieldLength.A04));
 			message.Append(OutputN(A05, FieldLength.A05));
-			message.Append(OutputTempMsgLength("*****", 5));
+			message.Append(OutputTempMsgLength("*****", FieldLength.A07));
 			message.Append(OutputA(A11, FieldLength.A11));
 			message.Append(OutputAN(B01, FieldLength.B01));
 			message.Append(OutputAN(B02, FieldLength.B02));

@@ -187,7 +187,7 @@ namespace CDAnetMessage.Version4
 			message.Append(OutputAN(A04, FieldLength.A04));
 			// No A05 is written before the placeholder, which keeps A07 at offset 22 to match
 			// LoadMessage.
-			message.Append(OutputTempMsgLength("*****", 5));
+			message.Append(OutputTempMsgLength("*****", FieldLength.A07));
 			message.Append(OutputA(A11, FieldLength.A11));
 			message.Append(OutputN(G48, FieldLength.G48));
 			message.Append(OutputAN(G54, FieldLength.G54));
@@ -240,7 +240,7 @@ namespace CDAnetMessage.Version4
 			message.Append("000001");
 			message.Append(OutputAN(A03, FieldLength.A03));
 			message.Append(OutputAN(A04, FieldLength.A04));
-			message.Append(OutputTempMsgLength("*****", 5));
+			message.Append(OutputTempMsgLength("*****", FieldLength.A07));
 			message.Append(OutputA(A11, FieldLength.A11));
 			message.Append(OutputN(G48, FieldLength.G48));
 			// G54, G49, G51 and every note line are blanked with X's of the field width. G50 and
