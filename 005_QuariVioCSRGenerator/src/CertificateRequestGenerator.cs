@@ -18,14 +18,14 @@ namespace QuariVio.CSRGenerator
         /// <returns>The generated text-based CSR.</returns>
         public string GenerateCertificateRequest(out RSACryptoServiceProvider privateKey)
         {
-            string certSvcComPk = "X509Enrollment.CX509PrivateKey";
-            Type certSvcTyPk = Type.GetTypeFromProgID(certSvcComPk);
+            string progId = "X509Enrollment.CX509PrivateKey";
+            Type privateKeyType = Type.GetTypeFromProgID(progId);
             IX509PrivateKey objPk;
-            if (certSvcTyPk is null)
-                throw new Exception(certSvcComPk + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
-            objPk = Activator.CreateInstance(certSvcTyPk) as IX509PrivateKey;
+            if (privateKeyType is null)
+                throw new Exception(progId + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
+            objPk = Activator.CreateInstance(privateKeyType) as IX509PrivateKey;
             if (objPk is null)
-                throw new Exception("Your certlib does not know an implementation of " + certSvcComPk + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
+                throw new Exception("Your certlib does not know an implementation of " + progId + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
             // A fresh GUID gives each call its own key container in the user store, so repeated
             // calls never reuse or overwrite an earlier key.
             objPk.ContainerName = Guid.NewGuid().ToString();
@@ -57,25 +57,25 @@ namespace QuariVio.CSRGenerator
             privateKey.ImportCspBlob(exportKey);
 
             //Let's create CSR
-            certSvcComPk = "X509Enrollment.CX509CertificateRequestPkcs10";
-            var pkcs10Type = Type.GetTypeFromProgID(certSvcComPk);
+            progId = "X509Enrollment.CX509CertificateRequestPkcs10";
+            var pkcs10Type = Type.GetTypeFromProgID(progId);
             if (pkcs10Type is null)
-                throw new Exception(certSvcComPk + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
+                throw new Exception(progId + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
             var objCertReq = Activator.CreateInstance(pkcs10Type) as IX509CertificateRequestPkcs10;
             if (objCertReq is null)
-                throw new Exception("Your certlib does not know an implementation of " + certSvcComPk + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
+                throw new Exception("Your certlib does not know an implementation of " + progId + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
 
             // The request takes its public key from the key already created, so the CSR and the
             // returned private key belong together.
             objCertReq.InitializeFromPrivateKey(X509CertificateEnrollmentContext.ContextUser, objPk, null);
 
-            certSvcComPk = "X509Enrollment.CX509Enrollment";
-            var enrollmentType = Type.GetTypeFromProgID(certSvcComPk);
+            progId = "X509Enrollment.CX509Enrollment";
+            var enrollmentType = Type.GetTypeFromProgID(progId);
             if (enrollmentType is null)
-                throw new Exception(certSvcComPk + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
+                throw new Exception(progId + " is not available on your system: 0x80040154 (REGDB_E_CLASSNOTREG)");
             var objEnroll = Activator.CreateInstance(enrollmentType) as IX509Enrollment;
             if (objEnroll is null)
-                throw new Exception("Your certlib does not know an implementation of " + certSvcComPk + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
+                throw new Exception("Your certlib does not know an implementation of " + progId + " (in HKLM:\\SOFTWARE\\Classes\\Interface\\)!");
             objEnroll.InitializeFromRequest(objCertReq);
 
             // The result is the Base64 text of the PKCS#10 request.

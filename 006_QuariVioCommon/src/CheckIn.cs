@@ -175,7 +175,7 @@ namespace QuariVio.Common
                 var checkInRequest = new CheckInRequest
                 {
                     InstallationId = _installationId,
-                    OperatingSystem = RuntimeInformation.OSDescription.ToString(),
+                    OperatingSystem = RuntimeInformation.OSDescription,
                     Version = System.Reflection.Assembly.GetCallingAssembly().GetName().Version.ToString()
                 };
 
@@ -225,9 +225,9 @@ namespace QuariVio.Common
                     }
 
                     // the check in succeeded only if the response status is OK
-                    using (var getCertificateResponse = (HttpWebResponse)request.GetResponse())
+                    using (var checkInResponse = (HttpWebResponse)request.GetResponse())
                     {
-                        var successStatus = getCertificateResponse.StatusCode == HttpStatusCode.OK;
+                        var successStatus = checkInResponse.StatusCode == HttpStatusCode.OK;
                         if (successStatus)
                         {
                             _log.LogInformation("All the client certificates are checked in successfully.",

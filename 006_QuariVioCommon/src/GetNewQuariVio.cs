@@ -95,7 +95,7 @@ namespace QuariVio.Common
             try
             {
                 System.Security.Cryptography.RSACryptoServiceProvider rsa = null;
-                var kreq = string.Empty;
+                var certificateSigningRequest = string.Empty;
                 var randomId = Guid.NewGuid().ToString();
 
 
@@ -103,19 +103,19 @@ namespace QuariVio.Common
                 switch (_certificateStore)
                 {
                     case TORVATEC2.Core.Certificate.WindowsCertificateStore winstore:
-                        kreq = certificateRequestGenerator.GenerateCertificateRequest(out rsa);
-                        if (string.IsNullOrWhiteSpace(kreq))
+                        certificateSigningRequest = certificateRequestGenerator.GenerateCertificateRequest(out rsa);
+                        if (string.IsNullOrWhiteSpace(certificateSigningRequest))
                         {
-                            _log.LogWarning("WindowsCertificateStore: A Certificate Signing Request could not be generated. CSR: " + kreq, LogEventIDs.Error, "General");
+                            _log.LogWarning("WindowsCertificateStore: A Certificate Signing Request could not be generated. CSR: " + certificateSigningRequest, LogEventIDs.Error, "General");
                             return false;
                         }
                         break;
                     case TORVATEC2.Core.Certificate.JavaCertificateStore javaStore:
                         javaStore.GenerateKeyPair(randomId);
-                        kreq = javaStore.GenerateKeySigningRequest(randomId);
-                        if (string.IsNullOrWhiteSpace(kreq))
+                        certificateSigningRequest = javaStore.GenerateKeySigningRequest(randomId);
+                        if (string.IsNullOrWhiteSpace(certificateSigningRequest))
                         {
-                            _log.LogWarning("JavaCertificateStore: A Certificate Signing Request could not be generated. CSR: " + kreq, LogEventIDs.Error, "General");
+                            _log.LogWarning("JavaCertificateStore: A Certificate Signing Request could not be generated. CSR: " + certificateSigningRequest, LogEventIDs.Error, "General");
                             return false;
                         }
                         break;
@@ -138,7 +138,7 @@ namespace QuariVio.Common
                     quariVioRequest = new GetNewQuariVioRequest
                     {
                         InstallationId = _installationId,
-                        CertificateRequest = kreq
+                        CertificateRequest = certificateSigningRequest
                     };
 
                     webRequest.ClientCertificates.Add(certificate);
@@ -150,7 +150,7 @@ namespace QuariVio.Common
                     {
                         InstallationId = _installationId,
                         AccessCode = accessCode,
-                        CertificateRequest = kreq
+                        CertificateRequest = certificateSigningRequest
                     };
                 }
 
@@ -181,7 +181,7 @@ namespace QuariVio.Common
                         X509Certificate2Collection certCollection = new X509Certificate2Collection();
                         certCollection.Import(certificateBytes);
 
-                        var newCertificatesCount = false;
+                        var anyCertificateInstalled = false;
                         foreach (X509Certificate2 mycert in certCollection)
                         {
                             if (mycert.Subject == "CN=CanDentAssocTestCA" || mycert.Subject == "CN=CanDentAssocCA")
@@ -190,11 +190,11 @@ namespace QuariVio.Common
                                 {
                                     case TORVATEC2.Core.Certificate.WindowsCertificateStore winstore:
                                         _certificateStore.AddCertificate(mycert, StoreName.CertificateAuthority, StoreLocation.CurrentUser);
-                                        newCertificatesCount = true;
+                                        anyCertificateInstalled = true;
                                         break;
                                     case TORVATEC2.Core.Certificate.JavaCertificateStore javaStore:
                                         _certificateStore.AddCertificate(mycert);
-                                        newCertificatesCount = true;
+                                        anyCertificateInstalled = true;
                                         break;
                                     default:
                                         throw new Exception($"An unknown certificate store: {_certificateStore.GetType()}");
@@ -206,11 +206,11 @@ namespace QuariVio.Common
                                 {
                                     case TORVATEC2.Core.Certificate.WindowsCertificateStore winstore:
                                         _certificateStore.AddCertificate(mycert, StoreName.Root, StoreLocation.CurrentUser);
-                                        newCertificatesCount = true;
+                                        anyCertificateInstalled = true;
                                         break;
                                     case TORVATEC2.Core.Certificate.JavaCertificateStore javaStore:
                                         _certificateStore.AddCertificate(mycert);
-                                        newCertificatesCount = true;
+                                        anyCertificateInstalled = true;
                                         break;
                                     default:
                                         throw new Exception($"An unknown certificate store: {_certificateStore.GetType()}");
@@ -222,7 +222,7 @@ namespace QuariVio.Common
                                 {
                                     mycert.PrivateKey = rsa;
                                     _certificateStore.AddCertificate(mycert);
-                                    newCertificatesCount = true;
+                                    anyCertificateInstalled = true;
                                 }
                                 if (_certificateStore is TORVATEC2.Core.Certificate.JavaCertificateStore jStore)
                                 {
@@ -230,12 +230,12 @@ namespace QuariVio.Common
                                     jStore.ImportSignedKey(randomId, mycert);
 
                                     //delete the old key
-                                    var myCertificate = CertificateHelper.GetCertificateDetails(mycert);
+                                    var certificateDetail = CertificateHelper.GetCertificateDetails(mycert);
                                     // Build alias name for the certificate from provider Id and office id
-                                    var certificateAlias = string.IsNullOrWhiteSpace(myCertificate.ProviderNumber) ||
-                                                string.IsNullOrWhiteSpace(myCertificate.OfficeNumber)
-                                                ? myCertificate.Name
-                                                : $"{myCertificate.ProviderNumber}-{myCertificate.OfficeNumber}";
+                                    var certificateAlias = string.IsNullOrWhiteSpace(certificateDetail.ProviderNumber) ||
+                                                string.IsNullOrWhiteSpace(certificateDetail.OfficeNumber)
+                                                ? certificateDetail.Name
+                                                : $"{certificateDetail.ProviderNumber}-{certificateDetail.OfficeNumber}";
 
                                     jStore.DeleteAlias(certificateAlias);
 
@@ -246,7 +246,7 @@ namespace QuariVio.Common
                             }
                         }
 
-                        if (newCertificatesCount)
+                        if (anyCertificateInstalled)
                         {
                             _log.LogInformation("Received certificates are installed in certificate store successfully.", LogEventIDs.Information, "General");
                         }
