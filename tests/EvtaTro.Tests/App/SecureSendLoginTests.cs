@@ -52,7 +52,11 @@ namespace EvtaTro.Tests.App
                     Assert.Same(login, mainWindow.Controls.OfType<Form>().Single());
                     Assert.True(login.Visible);
                     Assert.Empty(login.Controls["PasswordTextBox"].Text);
-                    Assert.NotSame(firstPage, SignIn(mainWindow, login));
+                    var secondPage = SignIn(mainWindow, login);
+                    Assert.NotSame(firstPage, secondPage);
+                    // Logged out again, so that no session is left for the pages of other tests.
+                    ((Button)secondPage.Controls["LogoutButton"]).PerformClick();
+                    Application.DoEvents();
                 }
             }
             finally
