@@ -801,9 +801,7 @@ namespace EvtaTro
             {
                 var ss = new SecureSendLibrary.SecureSend(_webApiBaseUrl, _providerCertificateIssuedBy, _timeout, providerId, officeId);
 
-                // Sorting is done on the parsed Time value, so it follows time order, not text
-                // order.
-                foreach (var a in ss.GetActivityLog(token, startDate, endDate, nameForActivityLog, null, null).OrderByDescending(a => DateTime.ParseExact(a.Time, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture)).ToList())
+                foreach (var a in ss.GetActivityLog(token, startDate, endDate, nameForActivityLog, null, null))
                 {
                     // The server's Action value is used as a localization key, and the
                     // conversation id is appended after a space when one is present.
@@ -820,6 +818,9 @@ namespace EvtaTro
                         ActionTime = DateTime.ParseExact(a.Time, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture)
                     });
                 }
+                // Sorted on the parsed ActionTime, so the newest entry comes first in time order,
+                // not in the text order of Time.
+                activityLog = activityLog.OrderByDescending(a => a.ActionTime).ToList();
                 return true;
             }
             catch (HttpException httpEx)
