@@ -296,14 +296,13 @@ namespace CDAnetMessage.Version4
             this.EstimatedTreatmentStartDate = predetermination.EstimatedTreatmentStartDate;
             this.CurrentPredeterminationPageNumber = predetermination.CurrentPredeterminationPageNumber;
             this.LastPredeterminationPageNumber = predetermination.LastPredeterminationPageNumber;
-            // The source's lists are shared by reference, not copied. Adding or removing a
-            // procedure or tooth on either object changes both, while each object's count fields
-            // update only on the object called.
-            this._Procedures = predetermination._Procedures;
-            // The count is taken from the shared list, overriding the value copied from the source
+            // The source's lists are copied, so adding or removing a procedure or tooth on one
+            // object leaves the other's list and counts as they were.
+            this._Procedures = new List<Procedures>(predetermination._Procedures);
+            // The count is taken from the copied list, overriding the value copied from the source
             // above.
             this.NumberofProceduresPerformed = this._Procedures.Count;
-            this._ExtractedTeeths = predetermination._ExtractedTeeths;
+            this._ExtractedTeeths = new List<ExtractedTeeth>(predetermination._ExtractedTeeths);
             this.ExtractedTeethCount = this._ExtractedTeeths.Count;
 
             SetMessageLength();
@@ -2627,10 +2626,6 @@ namespace CDAnetMessage.Version4
             predeterminationPage.F06 = 0;
             predeterminationPage._ExtractedTeeths.Clear();
             predeterminationPage.F22 = 0;
-
-            // This also advances the current page number on the page it was generated from, so
-            // calling this method twice skips a number on the source.
-            this.CurrentPredeterminationPageNumber = predeterminationPage.CurrentPredeterminationPageNumber;
 
             // The length is computed only after the lists are cleared, so it reflects an empty
             // page.

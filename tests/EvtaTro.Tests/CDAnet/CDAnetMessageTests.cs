@@ -135,6 +135,23 @@ namespace EvtaTro.Tests.CDAnet
             Assert.Equal(-5.00, ((V4.ClaimEOB)Message.GetCDAnetMessageFromPayload(eob.ToString())).PaymentAdjustmentAmount);
         }
 
+        /// <summary>
+        /// A copy and a next page are built from a predetermination; changing them leaves it as it was.
+        /// </summary>
+        [Fact]
+        public void ACopyOrTheNextPageOfAPredetermination_LeavesTheSourceAsItWas()
+        {
+            var source = Messages.V4Predetermination();
+            var text = source.ToString();
+
+            var copy = new V4.Predetermination(source);
+            copy.AddProcedure(new Procedures("04", "03"));
+            var next = source.GenerateNextPredeterminationPage();
+
+            Assert.Equal(text, source.ToString());
+            Assert.Equal((2, 1, 2), (copy.Procedures.Count, source.CurrentPredeterminationPageNumber, next.CurrentPredeterminationPageNumber));
+        }
+
         [Fact]
         public void GetAndSetProperty_ReachPlainAndIndexedFieldCodes()
         {
