@@ -111,8 +111,8 @@ namespace SecureSendLibrary
             // becomes 60000.
             _timeout = timeout * 1000;
             // A single RestClient serves every call. DownloadFile and similar methods change its
-            // BaseUrl, and GetSessionToken sets its certificates, so both changes persist across
-            // calls on the same instance.
+            // BaseUrl for their own request only, and GetSessionToken sets its certificates, which
+            // persist across calls on the same instance.
             _client = new RestClient(_url) { Timeout = _timeout, Authenticator = new QuerySegmentFiller() };
         }
 
@@ -954,8 +954,8 @@ namespace SecureSendLibrary
             // parameters.
             var mRequest = new RestRequest("api/exchangedocument/DownloadFile?fileReference={fileReference}&messageId={messageId}", Method.POST) { RequestFormat = DataFormat.Json };
 
-            // A non-blank downloadBaseUrl replaces the shared client's BaseUrl, and it is not
-            // restored afterwards. Every later call on this instance goes to that host.
+            // A non-blank downloadBaseUrl replaces the shared client's BaseUrl for this call only;
+            // it is set back to the API's URL once the response is in.
             if (!string.IsNullOrWhiteSpace(downloadBaseUrl))
                 _client.BaseUrl = new Uri(downloadBaseUrl);
             mRequest.AddHeader("version", "1");
@@ -964,6 +964,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", messageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)
@@ -1019,6 +1020,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", fileDetails.MessageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)
@@ -1146,6 +1148,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", messageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)
@@ -1216,6 +1219,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", messageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)
@@ -1269,6 +1273,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", messageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)
@@ -1312,8 +1317,8 @@ namespace SecureSendLibrary
         {
             var mRequest = new RestRequest("api/exchangedocument/DownloadMessage?messageId={messageId}", Method.POST) { RequestFormat = DataFormat.Json };
 
-            // The message id and download host come from the search result, and the host change
-            // persists on the shared client.
+            // The message id and download host come from the search result; the host is used for
+            // this call only.
             if (!string.IsNullOrWhiteSpace(fileDetails.DownloadBaseURL))
                 _client.BaseUrl = new Uri(fileDetails.DownloadBaseURL);
             mRequest.AddHeader("version", "1");
@@ -1321,6 +1326,7 @@ namespace SecureSendLibrary
             mRequest.AddParameter("messageId", fileDetails.MessageId, ParameterType.UrlSegment);
 
             var response = _client.ExecuteTaskAsync(mRequest).Result;
+            _client.BaseUrl = new Uri(_url);
             if (response.ResponseStatus == ResponseStatus.Completed)
             {
                 switch (response.StatusCode)

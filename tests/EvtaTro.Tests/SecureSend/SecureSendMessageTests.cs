@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Web;
 using SecureSendLibrary;
 using Xunit;
@@ -86,6 +87,14 @@ namespace EvtaTro.Tests.SecureSend
 			var wrongFile = Assert.Throws<HttpException>(() => _ben.DownloadMessageFiles(_benToken, messageId,
 				new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(xray.FileReference, "other.txt") }, _folder, null));
 			Assert.Equal(406, wrongFile.GetHttpCode());
+
+			// A download host that cannot be reached fails that download alone; later calls still go to the API.
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var downHost = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			Assert.Equal(503, Assert.Throws<HttpException>(() => _ben.DownloadFile(_benToken, xray.FileReference, messageId, _folder, downHost)).GetHttpCode());
+			Assert.Contains(_ben.GetReceivedMessagesInformation(_benToken), m => m.MessageId == messageId.ToString());
 		}
 
 		private static string[] ZipNames(string zipPath)
