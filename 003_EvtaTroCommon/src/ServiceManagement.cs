@@ -76,9 +76,10 @@ namespace EvtaTro.Common
             if (!svcCon.Status.Equals(ServiceControllerStatus.Running))
             {
                 svcCon.Start();
-                // WaitForStatus has no timeout here, so this blocks until the service reaches
-                // Running.
-                svcCon.WaitForStatus(ServiceControllerStatus.Running);
+                // A service that fails while starting goes back to Stopped and never reaches
+                // Running, so the wait ends with a TimeoutException after the service manager's
+                // own 30-second start limit.
+                svcCon.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
             }
         }
 
